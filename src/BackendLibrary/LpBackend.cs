@@ -21,7 +21,6 @@ using BackendLibrary.Backend.PaymentProcessing;
 using BackendLibrary.Backend.PaymentProcessing.GetBoundBankCards;
 using BackendLibrary.Backend.PaymentProcessing.PaymentIntent;
 using BackendLibrary.Backend.TasksFolder;
-using BackendLibrary.Backend.TriggerFolder;
 using BackendLibrary.Backend.Utils.Messages;
 using BackendLibrary.Frontend;
 using BackendLibrary.UserInterface;

@@ -51,13 +51,13 @@ namespace Frontend.Helpers {
 
 		public override void ProceedWithFeedbackElement(AdapterViewHolder viewHolder, IMainScreenElement element) {
 			// Other element types are logged and skipped, leaving the holder's views as they were.
-			if (!(element is SyveTorApp.BackendLibrary.UserInterface.FeedbackMessageCard)) {
+			if (!(element is BackendLibrary.UserInterface.FeedbackMessageCard)) {
 				LpLogger.LOG_E("ProceedWithFeedbackMessage - element is not FeedbackMessage. element=" + element);
 				return;
 			}
 
 			var headerText = viewHolder.FindViewById<TextView>(Resource.Id.FeedbackCardText);
-			headerText.Text = (element as SyveTorApp.BackendLibrary.UserInterface.FeedbackMessageCard).MessageText;
+			headerText.Text = (element as BackendLibrary.UserInterface.FeedbackMessageCard).MessageText;
 			var dismissButton = viewHolder.FindViewById<TextView>(Resource.Id.FeedbackCardDismissButton);
 			dismissButton.Text = I18N.LEAVE_FEEDBACK_NOT_THIS_TIME.ToUpper();
 

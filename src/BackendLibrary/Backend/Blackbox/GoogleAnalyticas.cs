@@ -4,7 +4,6 @@ using BackendLibrary.Backend.EngineFolder;
 using BackendLibrary.Backend.ModelFolder;
 using BackendLibrary.Backend.ModelFolder.Cards.Coupons;
 using BackendLibrary.Backend.ModelFolder.Cards.LoyaltyCards;
-using BackendLibrary.Backend.Utils.Device;
 using BackendLibrary.Backend.Utils.Messages;
 
 namespace BackendLibrary.Backend.Blackbox

@@ -46,7 +46,8 @@ namespace BackendLibrary.Backend.TasksFolder
             LpLogger.LOG_W("Geozones were updated. Count: " + Engine.GeofencingModule.GeofenceZones.Count);
             // Stores which client the zones belong to before saving, so the cache can later be
             // matched to a client.
-            Engine.GeofencingModule.SavedClientId = Engine.Instance.Model.ClientId;
+            Engine.GeofencingModule.ClientId = Engine.Instance.Model.ClientId;
+            Engine.GeofencingModule.SavedServerUrl = LpBackend.Instance.ServerUrl;
             GeofencingCache.Save(Engine.GeofencingModule);
             LpBackend.Instance.Frontend.UpdateGeofenceZones();
         }

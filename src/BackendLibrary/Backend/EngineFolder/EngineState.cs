@@ -1,0 +1,9 @@
+namespace BackendLibrary.Backend.EngineFolder
+{
+    public enum EngineState
+    {
+        None,
+        Loading,
+        Running
+    }
+}

@@ -1,0 +1,9 @@
+namespace BackendLibrary.Backend.EngineFolder.Network
+{
+    public enum NetworkState
+    {
+        Unknown,
+        NormalConnection,
+        NoInternetConnection
+    }
+}

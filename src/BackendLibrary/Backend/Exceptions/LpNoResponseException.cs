@@ -1,0 +1,6 @@
+namespace BackendLibrary.Backend.Exceptions
+{
+    public class LpNoResponseException : System.Exception
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BackendLibrary.Backend.Exceptions
+{
+    public class LpOptionalTaskFailedException : System.Exception
+    {
+        public LpOptionalTaskFailedException(string message) : base(message)
+        {
+        }
+    }
+}

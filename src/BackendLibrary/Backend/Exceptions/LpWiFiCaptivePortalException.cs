@@ -1,0 +1,9 @@
+namespace BackendLibrary.Backend.Exceptions
+{
+    public class LpWiFiCaptivePortalException : System.Exception
+    {
+        public LpWiFiCaptivePortalException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BackendLibrary.Backend.ExternalIntegration
+{
+    public interface IExternalRegistrationTask
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BackendLibrary.Backend.ModelFolder
+{
+    public enum ApplicationScreenType
+    {
+        MainScreen,
+        DeliveryMainMenuScreen,
+        DeliveryCategoryScreen
+    }
+}

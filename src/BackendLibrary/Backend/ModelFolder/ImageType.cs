@@ -1,0 +1,7 @@
+namespace BackendLibrary.Backend.ModelFolder
+{
+    public enum ImageType
+    {
+        Preview = 1
+    }
+}

@@ -1,0 +1,9 @@
+namespace BackendLibrary.Backend.Network.Requests
+{
+    public class GenerateInviteFriendPromoCodeRequest : Request
+    {
+        public GenerateInviteFriendPromoCodeRequest() : base("generate-invite-friend-promo-code")
+        {
+        }
+    }
+}

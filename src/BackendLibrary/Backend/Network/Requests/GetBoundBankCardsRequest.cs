@@ -1,0 +1,9 @@
+namespace BackendLibrary.Backend.Network.Requests
+{
+    public class GetBoundBankCardsRequest : Request
+    {
+        public GetBoundBankCardsRequest() : base("get-bound-bank-cards")
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BackendLibrary.Backend.Network.Requests
+{
+    public class GetLanguagesRequest : Request
+    {
+        public GetLanguagesRequest() : base("get-languages")
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BackendLibrary.Backend.Network.Requests
+{
+    public class SmartPingRequest : Request
+    {
+        public SmartPingRequest() : base("smart-ping")
+        {
+        }
+    }
+}

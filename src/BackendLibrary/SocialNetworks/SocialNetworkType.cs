@@ -1,0 +1,8 @@
+namespace BackendLibrary.SocialNetworks
+{
+    public enum SocialNetworkType
+    {
+        Facebook,
+        Vkontakte
+    }
+}

@@ -1,0 +1,9 @@
+using BackendLibrary.Backend.ModelFolder;
+
+namespace BackendLibrary.UserInterface
+{
+    public interface IMainScreenElement
+    {
+        MainScreenElementType GetScreenCardType(ApplicationScreenType screen);
+    }
+}

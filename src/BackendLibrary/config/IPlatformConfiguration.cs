@@ -1,0 +1,19 @@
+namespace BackendLibrary.config
+{
+    public interface IPlatformConfiguration
+    {
+        bool IsDebugConfiguration { get; }
+        int PartnerId { get; }
+        string ServerUrl { get; }
+        string CryptoKey { get; }
+        string CryptoIv { get; }
+        /// <summary>
+        /// Folder for the model, persistence fields, caches and logs.
+        /// </summary>
+        string StoragePath { get; }
+        bool IsCellularDataEnabled();
+        bool IsWiFiEnabled();
+        bool IsConnectedViaWiFi();
+        int GetScreenWidthPx();
+    }
+}
