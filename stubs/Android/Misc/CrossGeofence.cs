@@ -1,0 +1,94 @@
+// Stand-in for the CrossGeofence plugin (Geofence.Plugin).
+using System.Collections.Generic;
+using Android.App;
+using Android.Content;
+using Geofence.Plugin.Abstractions;
+
+namespace Geofence.Plugin.Abstractions
+{
+	public interface IGeofence
+	{
+		IReadOnlyDictionary<string, GeofenceCircularRegion> Regions { get; }
+		void StartMonitoring(IList<GeofenceCircularRegion> regions);
+		void StopMonitoringAllRegions();
+	}
+
+	public interface IGeofenceListener
+	{
+		void OnMonitoringStarted(string identifier);
+		void OnMonitoringStopped();
+		void OnMonitoringStopped(string identifier);
+		void OnError(string error);
+		void OnRegionStateChanged(GeofenceResult result);
+	}
+
+	public class GeofenceCircularRegion
+	{
+		public GeofenceCircularRegion(string id, double latitude, double longitude, double radius, bool notifyOnEntry = true,
+			bool notifyOnExit = true, bool notifyOnStay = false, bool showNotification = true, bool persistent = true)
+		{
+			Id = id;
+			Latitude = latitude;
+			Longitude = longitude;
+			NotifyOnEntry = notifyOnEntry;
+		}
+
+		public string Id { get; private set; }
+		public double Latitude { get; private set; }
+		public double Longitude { get; private set; }
+		public bool NotifyOnEntry { get; private set; }
+	}
+
+	public enum GeofenceTransition { Entered, Exited, Stayed, Unknown }
+
+	public class GeofenceResult
+	{
+		public GeofenceTransition Transition { get; set; }
+		public string RegionId { get; set; }
+	}
+}
+
+namespace Geofence.Plugin
+{
+	public static class CrossGeofence
+	{
+		private static Monitor _current;
+
+		public static bool IsInitialized => GeofenceListener != null;
+		public static IGeofence Current => _current;
+		public static IGeofenceListener GeofenceListener { get; private set; }
+
+		public static void Initialize<T>() where T : IGeofenceListener, new() { GeofenceListener = new T(); _current = _current ?? new Monitor(); }
+
+		// To the listener and, as Play services' event, the {package}.ACTION_RECEIVE_GEOFENCE broadcast.
+		internal static bool Enter(string regionId)
+		{
+			GeofenceCircularRegion region;
+			if (_current == null || !_current.Map.TryGetValue(regionId, out region) || !region.NotifyOnEntry)
+				return false;
+			GeofenceListener.OnRegionStateChanged(new GeofenceResult { Transition = GeofenceTransition.Entered, RegionId = regionId });
+			DeviceHost.App.SendBroadcast(new Intent(DeviceHost.PackageName + ".ACTION_RECEIVE_GEOFENCE")
+				.PutExtra(Android.Gms.Location.GeofencingEvent.TransitionKey, Android.Gms.Location.Geofence.GeofenceTransitionEnter)
+				.PutExtra(Android.Gms.Location.GeofencingEvent.IdsKey, regionId));
+			return true;
+		}
+
+		private sealed class Monitor : IGeofence
+		{
+			internal readonly Dictionary<string, GeofenceCircularRegion> Map = new Dictionary<string, GeofenceCircularRegion>();
+
+			public IReadOnlyDictionary<string, GeofenceCircularRegion> Regions => Map;
+
+			public void StartMonitoring(IList<GeofenceCircularRegion> regions)
+			{
+				foreach (var region in regions)
+				{
+					Map[region.Id] = region;
+					GeofenceListener.OnMonitoringStarted(region.Id);
+				}
+			}
+
+			public void StopMonitoringAllRegions() { Map.Clear(); GeofenceListener.OnMonitoringStopped(); }
+		}
+	}
+}

@@ -1,0 +1,40 @@
+// Stand-in for Android.Util of Xamarin.Android.
+using System;
+
+namespace Android.Util
+{
+	public static class Log
+	{
+		public static int Debug(string tag, string msg) => Write("D", tag, msg);
+		public static int Info(string tag, string msg) => Write("I", tag, msg);
+		public static int Warn(string tag, string msg) => Write("W", tag, msg);
+		public static int Error(string tag, string msg) => Write("E", tag, msg);
+
+		private static int Write(string level, string tag, string msg)
+		{
+			Console.Error.WriteLine(level + "/" + tag + ": " + msg);
+			return 0;
+		}
+	}
+
+	public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2 }
+
+	public class DisplayMetrics : Java.Lang.Object
+	{
+		public int WidthPixels { get; set; } = 1080;
+		public int HeightPixels { get; set; } = 1920;
+		public float Density { get; set; } = 3f;
+		public float ScaledDensity { get; set; } = 3f;
+	}
+
+	public static class TypedValue
+	{
+		public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics)
+			=> unit == ComplexUnitType.Dip ? value * metrics.Density : unit == ComplexUnitType.Sp ? value * metrics.ScaledDensity : value;
+	}
+
+	public interface IAttributeSet
+	{
+		string GetAttributeValue(string namespaceURI, string name);
+	}
+}
