@@ -6,11 +6,9 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using BackendLibrary;
-using BackendLibrary.Backend.EventsFolder;
 using BackendLibrary.Backend.ModelFolder;
 using BackendLibrary.Backend.ModelFolder.Billing;
 using BackendLibrary.Backend.ModelFolder.Cards.Coupons;
-using BackendLibrary.Backend.ModelFolder.Cards.Feedback;
 using BackendLibrary.UserInterface;
 using Frontend.Customviews;
 
@@ -20,6 +18,28 @@ namespace Frontend.Helpers {
         protected int SectionHeight;
         protected int SectionRowWidth;
         protected int CardImageHeight;
+
+        /// <summary>
+        /// Wide and simple cards share one layout; the sizes follow the screen width W: rows W and
+        /// W/2 wide, W/3 high.
+        /// </summary>
+        protected ApplicationCardsAdapter(object elementsPackId = null) : base(new Dictionary<int, int> {
+            { Resource.Id.v2_element_image, Resource.Layout.v2_element_image },
+            { Resource.Id.v2_element_divider, Resource.Layout.v2_element_divider },
+            { Resource.Id.v2_element_section_header, Resource.Layout.v2_element_section_header },
+            { Resource.Id.v2_element_section_heading, Resource.Layout.v2_element_section_heading },
+            { Resource.Id.v2_element_wide_card, Resource.Layout.v2_element_card },
+            { Resource.Id.v2_element_simple_card, Resource.Layout.v2_element_card },
+            { Resource.Id.v2_element_child_section, Resource.Layout.v2_element_child_section },
+            { Resource.Id.v2_element_text, Resource.Layout.v2_element_text },
+            { Resource.Id.v2_element_card_bill, Resource.Layout.v2_element_card_bill }
+        }, elementsPackId) {
+            var screenWidth = LpBackend.Instance.PlatformConfiguration.GetScreenWidthPx();
+            SectionWideRowWidth = screenWidth;
+            SectionRowWidth = screenWidth / 2;
+            SectionHeight = screenWidth / 3;
+            CardImageHeight = screenWidth / 3;
+        }
 
         public abstract ApplicationScreenType GetScreenType();
 

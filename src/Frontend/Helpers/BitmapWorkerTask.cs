@@ -5,7 +5,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Widget;
 using Java.Lang;
-using Android.Support.V4.Graphics.Drawable;
 using Android.Graphics.Drawables;
 
 namespace Frontend.Helpers {

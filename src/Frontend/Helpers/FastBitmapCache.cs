@@ -5,7 +5,6 @@ using System.Linq;
 using Android.Support.V4.Util;
 
 using Java.IO;
-using Java.Security;
 
 using Android.Graphics;
 using Android.Util;

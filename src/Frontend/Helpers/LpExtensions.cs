@@ -1,14 +1,10 @@
 using Android.Views;
-using Android.Provider;
 using Android.Support.V4.Content;
 using Android.Support.V4.App;
 using BackendLibrary.Backend.ModelFolder;
 using BackendLibrary.LogFolder;
 using Android.Content;
 using Android.Graphics.Drawables;
-using Android.Media;
-using Android.Support.V4.Graphics.Drawable;
-using BackendLibrary.Utils.AnalyticsStatistics;
 using BackendLibrary.Utils.i18n;
 using BackendLibrary;
 using Android.OS;
@@ -21,7 +17,7 @@ namespace Frontend.Helpers {
 	public static class LpExtensions {
 
 		public static void AnimateAlphaAppearance(this View view) {
-			
+			view.StartAnimation(new AlphaAnimation(0, 1) { Duration = 300 });
 		}
 
 

@@ -3,7 +3,6 @@ using BackendLibrary;
 using BackendLibrary.Backend.ModelFolder;
 using BackendLibrary.LogFolder;
 using BackendLibrary.UserInterface;
-using BackendLibrary.Utils.AnalyticsStatistics;
 using Frontend.SyveTorFrontend;
 using System;
 using System.Collections.Generic;
@@ -12,7 +11,6 @@ using BackendLibrary.Utils.i18n;
 using Android.Views;
 using Android.Graphics;
 using Frontend.Customviews;
-using static Android.R;
 
 
 namespace Frontend.Helpers {

@@ -1,13 +1,10 @@
 using Android.App;
 using Android.Content;
 using Android.Locations;
-using Android.Gms.Common;
 using Android.OS;
 using Android.Gms.Location;
 using Java.Lang;
 using Android.Support.V4.Content;
-using Android.Gms.Common.Apis;
-using Android.Gms.Location.Places;
 
 namespace Geofence.Plugin {
 	[Service]

@@ -9,6 +9,7 @@ namespace Android.Views.Animations
 	public class Animation : Java.Lang.Object
 	{
 		public event EventHandler<AnimationEndEventArgs> AnimationEnd;
+		public long Duration { get; set; }
 
 		internal void Start()
 		{
@@ -24,6 +25,11 @@ namespace Android.Views.Animations
 			public AnimationEndEventArgs(Animation animation) { Animation = animation; }
 			public Animation Animation { get; private set; }
 		}
+	}
+
+	public class AlphaAnimation : Animation
+	{
+		public AlphaAnimation(float fromAlpha, float toAlpha) { }
 	}
 
 	public static class AnimationUtils

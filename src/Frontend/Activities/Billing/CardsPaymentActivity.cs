@@ -82,6 +82,13 @@ namespace Frontend.Activities.Billing {
         private class PaymentCardsAdapter : UniversalRecyclerAdapter2<BankCard> {
             private CardsPaymentActivity _paymentActivity;
 
+            public PaymentCardsAdapter(CardsPaymentActivity paymentActivity) : base(new Dictionary<int, int> {
+                { Resource.Id.payment_card_item, Resource.Layout.item_payment_card },
+                { Resource.Id.payment_new_card_button, Resource.Layout.item_payment_new_card }
+            }) {
+                _paymentActivity = paymentActivity;
+            }
+
             protected override IList<AdapterItem> GetAdapterItemList() {
                 var itemList = new List<AdapterItem>();
                 var bankCards = Engine.Instance.PaymentProcessingModel.BankCards;

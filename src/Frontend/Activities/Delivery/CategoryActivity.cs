@@ -6,7 +6,6 @@ using Android.Content.PM;
 using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Support.V7.Widget;
-using Android.Support.V7.Widget.Helper;
 using Android.Widget;
 using BackendLibrary;
 using BackendLibrary.Backend.ModelFolder;

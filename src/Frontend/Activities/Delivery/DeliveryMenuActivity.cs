@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Android;
 using Android.App;
 using Android.Content.PM;
-using Android.Gestures;
 using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Support.V7.Widget;
