@@ -149,6 +149,21 @@ namespace Frontend.Tests
             return Screen;
         }
 
+        /// <summary>
+        /// A first launch: English, the first city, the slideshow to its end, then the main screen.
+        /// </summary>
+        public string ToMainScreen()
+        {
+            WaitFor("Choose your language");
+            Do("dialog English");
+            WaitFor("Choose your city");
+            Do("dialog 0");
+            for (int i = 0; i < 5; i++)
+                Do("tap slideshow_page");
+            Do("tap slideshow_button");
+            return WaitFor("== screen MainScreenActivity");
+        }
+
         public void Dispose()
         {
             if (!_device.HasExited)
