@@ -58,6 +58,8 @@ namespace Frontend.Activities.ExternalRegistration
             elt.Visibility = string.IsNullOrWhiteSpace(settings.CheckboxText) ? Android.Views.ViewStates.Gone : Android.Views.ViewStates.Visible;
 
             NavigationButtons = FindViewById<NavigationButtonsView>(Resource.Id.navigation_buttons_panel);
+            NavigationButtons.InfoButtonContainer.Visibility = Android.Views.ViewStates.Visible;
+            NavigationButtons.InfoButton.Click += delegate { LpBackend.Instance.OnClickedInfoButtonOnExternalRegistrationStartScreen(); };
 
             // The backend checks the phone and consent; it reports failures through
             // OnEditTextError, not a return value.
