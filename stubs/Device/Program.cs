@@ -25,6 +25,7 @@ namespace Device
         private static volatile bool _due = true;
         private static int _printedVersion = -1;
         private static int _toasts;
+        private static int _records;
         private static string _printed;
 
         public static void Main(string[] args)
@@ -148,7 +149,14 @@ namespace Device
                 case "geofence":
                     return DeviceHost.EnterGeofence(all) ? null : "no zone " + all;
                 case "boot":
-                    DeviceHost.App.SendBroadcast(new Intent(Intent.ActionBootCompleted));
+                    DeviceHost.Boot();
+                    return null;
+                case "start":
+                    // As an instrumentation test starts an activity of the app: start <Activity> [name=int …]
+                    var intent = new Intent(DeviceHost.App, DeviceHost.AppAssembly.GetTypes().FirstOrDefault(t => t.Name == arg));
+                    foreach (var extra in (rest ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                        intent.PutExtra(extra.Split('=')[0], int.Parse(extra.Split('=')[1]));
+                    DeviceHost.App.StartActivity(intent);
                     return null;
                 case "wait":
                     return null;
@@ -235,6 +243,9 @@ namespace Device
         {
             _printedVersion = DeviceHost.Version;
             var text = new StringBuilder("== screen ").Append(DeviceHost.Top == null ? "none" : DeviceHost.Top.GetType().Name).Append('\n');
+            var bar = (DeviceHost.Top as Android.Support.V7.App.AppCompatActivity)?.SupportActionBar;
+            if (!string.IsNullOrEmpty(bar?.Title))
+                text.Append("title ").Append(Quote(bar.Title)).Append('\n');
             if (DeviceHost.Top != null)
                 Walk(DeviceHost.Top.Window.DecorView, 0, -1, text);
             foreach (var dialog in DeviceHost.Dialogs)
@@ -243,11 +254,19 @@ namespace Device
                 text.Append("== notification ").Append(n.Id).Append(' ').Append(Quote(n.Title)).Append(' ').Append(Quote(n.Text)).Append('\n');
             foreach (var toast in DeviceHost.Toasts.Skip(_toasts))
                 text.Append("== toast ").Append(Quote((toast.View as TextView)?.Text)).Append('\n');
+            // Records (analytics, opened links) since the block of the command before: a command's block has them all.
+            string[] records;
+            lock (DeviceHost.Records)
+                records = DeviceHost.Records.ToArray();
+            foreach (var record in records.Skip(_records))
+                text.Append("== record ").Append(record).Append('\n');
             var block = text.Append("== end\n").ToString();
             if (block == _printed && !_due)
                 return;
             Console.Out.Write(block);
             _printed = block;
+            if (_due)
+                _records = records.Length;
             _due = false;
             _toasts = DeviceHost.Toasts.Count;
         }
@@ -274,6 +293,8 @@ namespace Device
                 line.Append(label.Text.Length == 0 && label.Hint != null ? " hint " + Quote(label.Hint) : " " + Quote(label.Text));
             if (input != null && input.Error != null)
                 line.Append(" error ").Append(Quote(input.Error));
+            if ((view as ImageView)?.Drawable != null)
+                line.Append(" image");
             if (view is ProgressBar)
                 line.Append(" progress ").Append(((ProgressBar)view).Progress);
             if (view.Visibility != ViewStates.Visible)

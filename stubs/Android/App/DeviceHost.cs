@@ -138,6 +138,13 @@ namespace Android.App
 		public static void Push(string text) => App.SendBroadcast(new Intent(PushSharp.Client.PushClient.ActionReceive).PutExtra("message", text));
 		public static bool EnterGeofence(string regionId) => Geofence.Plugin.CrossGeofence.Enter(regionId);
 
+		// A reboot drops the regions Play services monitored; then the boot broadcast.
+		public static void Boot()
+		{
+			File.Delete(Geofence.Plugin.CrossGeofence.Kept);
+			App.SendBroadcast(new Intent(Intent.ActionBootCompleted));
+		}
+
 		public static void Open(Notification notification)
 		{
 			if (notification.AutoCancel)

@@ -1,5 +1,7 @@
 // Stand-in for the CrossGeofence plugin (Geofence.Plugin).
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Geofence.Plugin.Abstractions;
@@ -60,13 +62,15 @@ namespace Geofence.Plugin
 
 		public static void Initialize<T>() where T : IGeofenceListener, new() { GeofenceListener = new T(); _current = _current ?? new Monitor(); }
 
-		// To the listener and, as Play services' event, the {package}.ACTION_RECEIVE_GEOFENCE broadcast.
+		// Play services keeps the entry regions for the phone: they outlive the app's process, not a reboot.
+		internal static string Kept => Path.Combine(DeviceHost.DataDir, "geofences");
+
+		// Play services' event, the {package}.ACTION_RECEIVE_GEOFENCE broadcast: the plugin's receiver would pass it to the
+		// listener, the app's own receiver (in its place) passes it to the static handler. It comes once.
 		internal static bool Enter(string regionId)
 		{
-			GeofenceCircularRegion region;
-			if (_current == null || !_current.Map.TryGetValue(regionId, out region) || !region.NotifyOnEntry)
+			if (!File.Exists(Kept) || !File.ReadAllLines(Kept).Contains(regionId))
 				return false;
-			GeofenceListener.OnRegionStateChanged(new GeofenceResult { Transition = GeofenceTransition.Entered, RegionId = regionId });
 			DeviceHost.App.SendBroadcast(new Intent(DeviceHost.PackageName + ".ACTION_RECEIVE_GEOFENCE")
 				.PutExtra(Android.Gms.Location.GeofencingEvent.TransitionKey, Android.Gms.Location.Geofence.GeofenceTransitionEnter)
 				.PutExtra(Android.Gms.Location.GeofencingEvent.IdsKey, regionId));
@@ -86,9 +90,12 @@ namespace Geofence.Plugin
 					Map[region.Id] = region;
 					GeofenceListener.OnMonitoringStarted(region.Id);
 				}
+				Keep();
 			}
 
-			public void StopMonitoringAllRegions() { Map.Clear(); GeofenceListener.OnMonitoringStopped(); }
+			public void StopMonitoringAllRegions() { Map.Clear(); Keep(); GeofenceListener.OnMonitoringStopped(); }
+
+			private void Keep() => File.WriteAllLines(Kept, Map.Values.Where(r => r.NotifyOnEntry).Select(r => r.Id));
 		}
 	}
 }
