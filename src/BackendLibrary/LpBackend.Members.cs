@@ -217,6 +217,7 @@ namespace BackendLibrary
         {
             Model.FeedbackDismissed = true;
             Engine.ScheduleSaveModelImmediately();
+            Frontend.UpdateContent(UpdateTypeMainScreen);
         }
 
         /// <summary>

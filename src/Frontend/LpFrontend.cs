@@ -188,9 +188,15 @@ namespace Frontend
             Run(activity => _popup?.Dismiss());
         }
 
+        /// <summary>
+        /// OK on the digital-code hint reports it closed; the popup that shows next does not, or it would loop.
+        /// </summary>
         public void ShowPopup(string text)
         {
-            Run(activity => _popup = new AlertDialog.Builder(activity).SetMessage(text).SetPositiveButton(I18N.OK, null).Show());
+            EventHandler<DialogClickEventArgs> onOk = null;
+            if (HintsCenter.IsShowingHintNow)
+                onOk = (sender, args) => LpBackend.Instance.OnDigitalQrCodeHintClosed();
+            Run(activity => _popup = new AlertDialog.Builder(activity).SetMessage(text).SetPositiveButton(I18N.OK, onOk).Show());
         }
 
         /// <summary>

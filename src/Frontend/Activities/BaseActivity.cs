@@ -1,5 +1,6 @@
 using Android.OS;
 using Android.Support.V7.App;
+using BackendLibrary;
 using BackendLibrary.UserInterface;
 using Frontend.Customviews;
 
@@ -17,13 +18,25 @@ namespace Frontend.Activities
         protected override void OnResume()
         {
             base.OnResume();
+            LpBackend.Instance.Analytics.APPLICATION_RESUMED();
             LpFrontend.OnActivityResumed(this);
         }
 
         protected override void OnPause()
         {
+            LpBackend.Instance.Analytics.APPLICATION_PAUSED();
             LpFrontend.OnActivityPaused(this);
             base.OnPause();
+        }
+
+        /// <summary>
+        /// A screen closed with none resumed after it closes the app.
+        /// </summary>
+        protected override void OnDestroy()
+        {
+            if (IsFinishing && LpFrontend.ActiveActivity == null)
+                LpBackend.Instance.Analytics.APPLICATION_CLOSED();
+            base.OnDestroy();
         }
 
         protected virtual void OnContentUpdated(Bundle bundle = null)

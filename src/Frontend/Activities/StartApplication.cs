@@ -27,10 +27,16 @@ namespace Frontend.Activities
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
+            BackendLibrary.LpBackend.Instance.Analytics.APPLICATION_OPENED();
             SetContentView(Resource.Layout.start_application);
             _showPointsAction = false;
             _progressBar = FindViewById<ProgressBar>(Resource.Id.loading_progress);
             SetProgressBarValue(LpFrontend.LoadingProgress);
+            // GCM answers with the device's token (PushHandlerService.OnRegistered).
+            PushSharp.Client.PushClient.Register(this, Helpers.PushHandlerBroadcastReceiver.SENDER_IDS);
+            // Opened again while its process and engine still run: loading is already over.
+            if (BackendLibrary.LpBackend.IsEngineRunning())
+                LpFrontend.LaunchMainScreen(this);
 
             var preferences = GetSharedPreferences(PackageName, FileCreationMode.Private);
             if (preferences.GetString(SlideshowShownKey, null) != null)
