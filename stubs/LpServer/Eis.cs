@@ -75,6 +75,9 @@ namespace LpServer
                 Store.SmsCodes.Remove(key);
                 Store.SmsResends.Remove(key);
                 Store.Authorized[c.Pid + "/" + c.Client.PublicId] = phone;
+                // Cards the person bound before are the client's once the phone is verified.
+                foreach (XElement card in Person(c, phone).Elements("bank-card"))
+                    c.Client.BankCards[++Store.LastBankCardId] = card.Attribute("mask").Value;
             }
             return Answer("accepted", accepted ? null : Root(c).Attribute("wrong-code").Value);
         }
