@@ -28,8 +28,6 @@ namespace BackendLibrary
         public const int UpdateTypeMainScreen = 101;
         public const int UpdateTypeCart = 102;
         public const int UpdateTypeBankCards = 103;
-        public const int UpdateTypeMenu = 107;
-        public const int UpdateTypeCategory = 108;
 
         private int requestSmsCurrentCount = -1;
 

@@ -24,7 +24,6 @@ namespace Device
         // A block is due after a command; the next command waits for it.
         private static volatile bool _due = true;
         private static int _printedVersion = -1;
-        private static int _toasts;
         private static int _records;
         private static string _printed;
 
@@ -252,8 +251,6 @@ namespace Device
                 Walk(dialog.Window.DecorView, 0, -1, text.Append("== dialog\n"));
             foreach (var n in DeviceHost.Notifications)
                 text.Append("== notification ").Append(n.Id).Append(' ').Append(Quote(n.Title)).Append(' ').Append(Quote(n.Text)).Append('\n');
-            foreach (var toast in DeviceHost.Toasts.Skip(_toasts))
-                text.Append("== toast ").Append(Quote((toast.View as TextView)?.Text)).Append('\n');
             // Records (analytics, opened links) since the block of the command before: a command's block has them all.
             string[] records;
             lock (DeviceHost.Records)
@@ -268,7 +265,6 @@ namespace Device
             if (_due)
                 _records = records.Length;
             _due = false;
-            _toasts = DeviceHost.Toasts.Count;
         }
 
         // Views without id or text are left out (their children move up); nothing below a hidden view is shown.

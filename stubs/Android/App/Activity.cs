@@ -115,9 +115,9 @@ namespace Android.App
 	public enum StartCommandResult { Sticky = 1, NotSticky = 2 }
 
 	[Flags]
-	public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
+	public enum StartCommandFlags { Retry = 2 }
 
-	public enum Result { Canceled = 0, Ok = -1 }
+	public enum Result { Ok = -1 }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ActivityAttribute : Attribute

@@ -32,7 +32,6 @@ namespace Android.App
 		// The last is on top.
 		public static readonly List<Activity> Activities = new List<Activity>();
 		public static readonly List<Dialog> Dialogs = new List<Dialog>();
-		public static readonly List<Toast> Toasts = new List<Toast>();
 		public static readonly List<Notification> Notifications = new List<Notification>();
 		// Analytics, Insights, Facebook, opened links; lock it to read.
 		public static readonly List<string> Records = new List<string>();
@@ -93,11 +92,6 @@ namespace Android.App
 			}
 			action();
 			return true;
-		}
-
-		public static void RunUntilIdle()
-		{
-			while (RunOne(0)) { }
 		}
 
 		internal static void RunOnUi(Action action)

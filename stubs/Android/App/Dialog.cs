@@ -94,7 +94,6 @@ namespace Android.App
 			public Builder SetMessage(string message) => Step(d => d.SetMessage(message));
 			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-1, text, handler);
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-2, text, handler);
-			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-3, text, handler);
 
 			public Builder SetCancelable(bool cancelable)
 			{

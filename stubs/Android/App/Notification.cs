@@ -47,7 +47,6 @@ namespace Android.App
 		internal PendingIntent(Intent[] intents, bool service) { _intents = intents; _service = service; }
 
 		public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(new[] { intent }, true);
-		public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(new[] { intent }, false);
 
 		public void Send()
 		{

@@ -90,7 +90,6 @@ namespace Android.Content
 		public string GetStringExtra(string name) => Extras == null ? null : Extras.GetString(name);
 		public bool GetBooleanExtra(string name, bool defaultValue) => Extras == null ? defaultValue : Extras.GetBoolean(name, defaultValue);
 		public int GetIntExtra(string name, int defaultValue) => Extras == null ? defaultValue : Extras.GetInt(name, defaultValue);
-		public long GetLongExtra(string name, long defaultValue) => Extras == null ? defaultValue : Extras.GetLong(name, defaultValue);
 		public double GetDoubleExtra(string name, double defaultValue) => Extras == null ? defaultValue : Extras.GetDouble(name, defaultValue);
 
 		private Intent Put(string name, object value)
@@ -183,7 +182,6 @@ namespace Android.Content
 		void Dismiss();
 	}
 
-	public enum DialogButtonType { Neutral = -3, Negative = -2, Positive = -1 }
 
 	public class DialogClickEventArgs : EventArgs
 	{

@@ -20,8 +20,6 @@ namespace Android.Content.Res
 		public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
 		public string GetString(int id) => Text(Name(id, "string"));
 		public Color GetColor(int id) => Color.ParseColor(Value("color", Name(id, "color")));
-		public int GetIdentifier(string name, string defType, string defPackage) => DeviceHost.Lookup(defType, name);
-		public string GetResourceEntryName(int resid) => (DeviceHost.NameOf(resid) ?? Missing(resid)).Split('/')[1];
 
 		public Drawable GetDrawable(int id)
 		{

@@ -41,7 +41,7 @@ namespace Geofence.Plugin.Abstractions
 		public bool NotifyOnEntry { get; private set; }
 	}
 
-	public enum GeofenceTransition { Entered, Exited, Stayed, Unknown }
+	public enum GeofenceTransition { Entered }
 
 	public class GeofenceResult
 	{

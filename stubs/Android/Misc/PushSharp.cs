@@ -10,8 +10,6 @@ namespace PushSharp.Client
 		public const string ActionRegistration = "com.google.android.c2dm.intent.REGISTRATION";
 		public const string ActionReceive = "com.google.android.c2dm.intent.RECEIVE";
 
-		public static void CheckDevice(Context context) { }
-		public static void CheckManifest(Context context) { }
 
 		// GCM answers with a broadcast of the device's token.
 		public static void Register(Context context, params string[] senderIds)

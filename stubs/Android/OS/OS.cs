@@ -16,8 +16,6 @@ namespace Android.OS
 		public void PutString(string key, string value) => _map[key] = value;
 		public void PutInt(string key, int value) => _map[key] = value;
 		public void PutLong(string key, long value) => _map[key] = value;
-		public void PutBoolean(string key, bool value) => _map[key] = value;
-		public void PutDouble(string key, double value) => _map[key] = value;
 		public string GetString(string key) => Get(key, (string)null);
 		public int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
 		public long GetLong(string key, long defaultValue = 0) => Get(key, defaultValue);

@@ -3,7 +3,7 @@ using System;
 
 namespace Android.Runtime
 {
-	public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1 }
+	public enum JniHandleOwnership { DoNotTransfer = 0 }
 
 	// The stand-in finds the app and its Resource class by it.
 	[AttributeUsage(AttributeTargets.Assembly)]

@@ -43,8 +43,6 @@ namespace Android.Support.V7.Widget
 		public bool HasFixedSize { get; set; }
 		public void AddItemDecoration(ItemDecoration decor) => _decorations.Add(decor);
 		public RecycledViewPool GetRecycledViewPool() => _pool;
-		public ViewHolder GetChildViewHolder(Android.Views.View child) => _holders.Find(h => h.ItemView == child);
-		public int GetChildAdapterPosition(Android.Views.View child) => GetChildViewHolder(child) == null ? -1 : GetChildViewHolder(child).AdapterPosition;
 		internal override ViewGroup.LayoutParams NewParams(int width, int height) => new LayoutParams(width, height);
 
 		public void SetLayoutManager(LayoutManager layout) { _layoutManager = layout; RequestLayout(); }
@@ -95,7 +93,6 @@ namespace Android.Support.V7.Widget
 			public abstract void OnBindViewHolder(ViewHolder holder, int position);
 			public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
 			public void NotifyDataSetChanged() => Relayout();
-			public void NotifyItemChanged(int position) => Relayout();
 			public void NotifyItemRemoved(int position) => Relayout();
 
 			public ViewHolder CreateViewHolder(ViewGroup parent, int viewType)
@@ -177,7 +174,6 @@ namespace Android.Support.V7.Widget
 		public GridLayoutManager(Context context, int spanCount) : base(context) { SpanCount = spanCount; }
 		public int SpanCount { get; private set; }
 		public void SetSpanSizeLookup(SpanSizeLookup spanSizeLookup) => _spanSizeLookup = spanSizeLookup;
-		public SpanSizeLookup GetSpanSizeLookup() => _spanSizeLookup;
 
 		public abstract class SpanSizeLookup : Java.Lang.Object
 		{

@@ -7,7 +7,6 @@ namespace Android.Util
 	{
 		public static int Debug(string tag, string msg) => Write("D", tag, msg);
 		public static int Info(string tag, string msg) => Write("I", tag, msg);
-		public static int Warn(string tag, string msg) => Write("W", tag, msg);
 		public static int Error(string tag, string msg) => Write("E", tag, msg);
 
 		private static int Write(string level, string tag, string msg)
@@ -17,12 +16,11 @@ namespace Android.Util
 		}
 	}
 
-	public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2 }
+	public enum ComplexUnitType { Dip = 1 }
 
 	public class DisplayMetrics : Java.Lang.Object
 	{
 		public int WidthPixels { get; set; } = 1080;
-		public int HeightPixels { get; set; } = 1920;
 		public float Density { get; set; } = 3f;
 		public float ScaledDensity { get; set; } = 3f;
 	}
@@ -30,7 +28,7 @@ namespace Android.Util
 	public static class TypedValue
 	{
 		public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics)
-			=> unit == ComplexUnitType.Dip ? value * metrics.Density : unit == ComplexUnitType.Sp ? value * metrics.ScaledDensity : value;
+			=> unit == ComplexUnitType.Dip ? value * metrics.Density : value;
 	}
 
 	public interface IAttributeSet

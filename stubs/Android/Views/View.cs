@@ -109,13 +109,6 @@ namespace Android.Views
 			DeviceHost.Changed();
 		}
 
-		public void RemoveView(View view)
-		{
-			if (_children.Remove(view))
-				view.Parent = null;
-			DeviceHost.Changed();
-		}
-
 		public void RemoveAllViews() { _children.ForEach(child => child.Parent = null); _children.Clear(); DeviceHost.Changed(); }
 
 		internal override View Find(int id)
@@ -130,7 +123,6 @@ namespace Android.Views
 
 		public class LayoutParams : Java.Lang.Object
 		{
-			public const int MatchParent = -1;
 			public const int WrapContent = -2;
 
 			public LayoutParams(int width, int height) { Width = width; Height = height; }

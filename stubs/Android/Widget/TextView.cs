@@ -30,7 +30,6 @@ namespace Android.Widget
 		public Typeface Typeface { get; private set; }
 		public float TextSize { get; private set; }
 		public int SelectionStart { get; private set; }
-		public int SelectionEnd => SelectionStart;
 		internal virtual bool IsEditor => false;
 		public void SetFilters(IInputFilter[] filters) => _filters = filters;
 		public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;

@@ -1,4 +1,4 @@
-// Stand-in for the layouts, images, lists and toasts of Android.Widget.
+// Stand-in for the layouts, images and lists of Android.Widget.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -89,7 +89,6 @@ namespace Android.Widget
 
 		public ProgressBar(Context context, IAttributeSet attrs = null) : base(context, attrs) { }
 		public int Max { get; set; } = 100;
-		public bool Indeterminate { get; set; }
 		public int Progress { get { return _progress; } set { _progress = value; DeviceHost.Changed(); } }
 	}
 
@@ -171,18 +170,5 @@ namespace Android.Widget
 					AddView(_adapter.GetView(i, i < old.Count ? old[i] : null, this));
 			});
 		}
-	}
-
-	public enum ToastLength { Short = 0, Long = 1 }
-
-	public class Toast : Java.Lang.Object
-	{
-		public View View { get; set; }
-		public ToastLength Duration { get; set; }
-
-		public static Toast MakeText(Context context, string text, ToastLength duration)
-			=> new Toast { View = new TextView(context) { Id = Resource.Id.Message, Text = text }, Duration = duration };
-
-		public void Show() { DeviceHost.Toasts.Add(this); DeviceHost.Changed(); }
 	}
 }
