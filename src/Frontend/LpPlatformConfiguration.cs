@@ -16,6 +16,7 @@ namespace Frontend
         public string ServerUrl => GetString(Resource.String.server_url);
         public string CryptoKey => GetString(Resource.String.crypto_key);
         public string CryptoIv => GetString(Resource.String.crypto_iv);
+        public string ConnectivityCheckUrl => GetString(Resource.String.connectivity_check_url);
         public string StoragePath => Application.Context.FilesDir.AbsolutePath;
 
         // The phone is taken to be on Wi-Fi, with mobile data off.

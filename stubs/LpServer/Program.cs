@@ -21,6 +21,8 @@ namespace LpServer
             WebApplication app = builder.Build();
             app.MapGet("/smart-ping", (string request) => Api.SmartPing(request));
             app.MapGet("/images/{name}.png", () => Results.Bytes(Png.Blank, "image/png"));
+            // The public page the app reads to tell "our server is down" from "no internet".
+            app.MapGet("/library/test/success.html", () => Results.Content("<HTML><HEAD><TITLE>Success</TITLE></HEAD><BODY>Success</BODY></HTML>", "text/html"));
             // Test hook: the gateway approves payments after "approve" until "decline".
             app.MapPost("/test/gateway/{verdict:regex(^(approve|decline)$)}", (HttpContext ctx, string verdict) =>
             {

@@ -237,6 +237,7 @@ namespace BackendLibrary.Tests
         public string ServerUrl { get; set; }
         public string CryptoKey => Convert.ToBase64String(Encoding.ASCII.GetBytes("0123456789abcdef0123456789abcdef"));
         public string CryptoIv => Convert.ToBase64String(Encoding.ASCII.GetBytes("abcdef9876543210"));
+        public string ConnectivityCheckUrl { get; set; }
         public string StoragePath { get; set; }
         public bool IsCellularDataEnabled() => false;
         public bool IsWiFiEnabled() => false;

@@ -131,15 +131,17 @@ namespace BackendLibrary.Tests
             Assert.Equal((MessageLogicType.ErrorResponse, "unknown-language: 99"), (message.Type, message.Text));
         }
 
-        [Fact]
-        public void SmartPingWithTheServerDownReportsTheConnectionProblem()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void SmartPingWithTheServerDownTellsAnUnavailableServiceFromNoInternet(bool internetWorks)
         {
             B.Fresh();
             B.F.Clear();
             B.Cfg.ServerUrl = B.Dead;
+            B.Cfg.ConnectivityCheckUrl = (internetWorks ? B.Live : B.Dead) + "/library/test/success.html";
             B.Run(new SmartPingTask(true));
-            string expected = Engine.NetworkState == NetworkState.NormalConnection ? I18N.SERVICE_UNAVAILABLE : I18N.INET_REQUIRED_TO_CONTINUE;
-            Assert.Equal(expected, Assert.Single(B.F.Messages).Text);
+            Assert.Equal(internetWorks ? I18N.SERVICE_UNAVAILABLE : I18N.INET_REQUIRED_TO_CONTINUE, Assert.Single(B.F.Messages).Text);
         }
     }
 }

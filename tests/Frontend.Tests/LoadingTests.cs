@@ -60,15 +60,20 @@ namespace Frontend.Tests
             }
         }
 
-        [Fact]
-        public void WithTheServerDownLoadingStopsWithRetryWhichResumesOnceItIsUp()
+        [Theory]
+        [InlineData(false, "An internet connection is required to continue.")]
+        [InlineData(true, "The service is unavailable. Please try again later.")]
+        public void WithTheServerDownLoadingStopsWithRetryWhichResumesOnceItIsUp(bool internetWorks, string message)
         {
             string url = "http://127.0.0.1:" + ServerFixture.FreePort();
-            using (var phone = new Phone(url))
+            string check = (internetWorks ? _server.Url : url) + "/library/test/success.html";
+            using (var phone = new Phone(url, null, "connectivity_check_url=" + check))
             {
-                var screen = phone.WaitFor("An internet connection is required to continue.");
+                var screen = phone.WaitFor(message);
                 Assert.Contains("button1 Button \"Retry\"", screen);
                 Assert.Contains("progress 0", screen);
+                if (internetWorks)
+                    return;
 
                 using (Process server = Phone.Start("LpServer", "--urls " + url))
                 {

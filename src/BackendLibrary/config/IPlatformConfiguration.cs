@@ -8,6 +8,10 @@ namespace BackendLibrary.config
         string CryptoKey { get; }
         string CryptoIv { get; }
         /// <summary>
+        /// A public page answering "Success", which SmartPingTask reads when the server does not answer.
+        /// </summary>
+        string ConnectivityCheckUrl { get; }
+        /// <summary>
         /// Folder for the model, persistence fields, caches and logs.
         /// </summary>
         string StoragePath { get; }

@@ -208,6 +208,7 @@ namespace Frontend
         public partial class String
         {
             public const int app_name = 0x7F070000;
+            public const int connectivity_check_url = 0x7F070007;
             public const int crypto_iv = 0x7F070001;
             public const int crypto_key = 0x7F070002;
             public const int partner_id = 0x7F070003;

@@ -97,7 +97,7 @@ namespace BackendLibrary.Backend.TasksFolder
         private string PingAppleCheckConnectionPage()
         {
             try {
-                const string apple = "http://www.apple.com/library/test/success.html";
+                string apple = LpBackend.Instance.PlatformConfiguration.ConnectivityCheckUrl;
                 var result = ServerRequester.SendGetForOtherSite(apple, 10000).Result;
                 LpLogger.LOG_W("Smart-Ping: apple response bytes: " + result);
                 if (result == null) {
