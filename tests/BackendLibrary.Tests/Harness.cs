@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -21,6 +20,7 @@ using BackendLibrary.Backend.Utils.Messages;
 using BackendLibrary.config;
 using BackendLibrary.Frontend.Abstract;
 using BackendLibrary.UserInterface;
+using Tests.Shared;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -45,7 +45,7 @@ namespace BackendLibrary.Tests
         public void Dispose()
         {
             B.Idle();
-            B.Server.Kill(true);
+            B.Server.Dispose();
             B.Dirs.ForEach(d => Directory.Delete(d, true));
         }
     }
@@ -55,51 +55,19 @@ namespace BackendLibrary.Tests
         public static readonly Front F = new Front();
         public static readonly Config Cfg = new Config();
         public static readonly List<string> Dirs = new List<string>();
-        public static Process Server;
+        public static ServerStandIn Server;
         public static string Live, Dead;
-        private static readonly List<string> Out = new List<string>();
 
         public static Model M => Engine.Instance.Model;
 
         internal static void Start()
         {
-            // The server's build output: beside this one (--artifacts-path) or in its project folder.
-            string dll = new[] { Path.Combine(AppContext.BaseDirectory, "..", ".."), Path.Combine(Root(), "stubs", "LpServer", "bin") }
-                .Where(Directory.Exists).SelectMany(d => Directory.GetFiles(d, "LpServer.dll", SearchOption.AllDirectories)).First();
-            Live = "http://127.0.0.1:" + FreePort();
-            Dead = "http://127.0.0.1:" + FreePort();
-            var listening = new ManualResetEventSlim();
-            Server = new Process { StartInfo = new ProcessStartInfo("dotnet", new[] { dll, "--urls", Live }) { RedirectStandardOutput = true } };
-            Server.OutputDataReceived += (s, e) =>
-            {
-                lock (Out)
-                    Out.Add(e.Data ?? "");
-                if (e.Data != null && e.Data.StartsWith("LpServer listening"))
-                    listening.Set();
-            };
-            Server.Start();
-            Server.BeginOutputReadLine();
-            Assert.True(listening.Wait(60000), "LpServer did not start");
+            Server = new ServerStandIn();
+            Live = Server.Url;
+            Dead = "http://127.0.0.1:" + ServerStandIn.FreePort();
             Cfg.ServerUrl = Live;
             Cfg.StoragePath = Temp();
             LpBackend.Initialize(Cfg, F);
-        }
-
-        private static string Root([CallerFilePath] string file = null)
-        {
-            string dir = Path.GetDirectoryName(file);
-            while (!File.Exists(Path.Combine(dir, "LoyaltyApp.slnx")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
-        }
-
-        private static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         public static string Temp()
@@ -160,21 +128,6 @@ namespace BackendLibrary.Tests
             return message;
         }
 
-        /// <summary>
-        /// The last SMS code the server printed for the phone.
-        /// </summary>
-        public static string Sms(string phone)
-        {
-            string line = null;
-            Wait(() =>
-            {
-                lock (Out)
-                    line = Out.LastOrDefault(l => l.StartsWith("SMS to " + phone + ": "));
-                return line != null;
-            }, "SMS");
-            return line.Substring(line.LastIndexOf(' ') + 1);
-        }
-
         public static void Gateway(string verdict)
         {
             using (var http = new HttpClient())
@@ -186,7 +139,7 @@ namespace BackendLibrary.Tests
         /// </summary>
         public static HttpListener Fake(string xml, out string url)
         {
-            url = "http://127.0.0.1:" + FreePort();
+            url = "http://127.0.0.1:" + ServerStandIn.FreePort();
             var listener = new HttpListener();
             listener.Prefixes.Add(url + "/");
             listener.Start();

@@ -72,7 +72,7 @@ namespace BackendLibrary.Tests
             const string phone = "+7 (916) 123-45-67";
             L.OnClickedNextButtonOnExternalRegistrationStartScreen(phone);
             B.WaitCall("ShowSmsAuthorizationScreen:" + phone);
-            string code = B.Sms("+79161234567");
+            string code = B.Server.SmsCode("+79161234567");
             L.OnClickedNextButtonOnExternalSmsConfirmationScreen(phone, code == "0000" ? "1111" : "0000");
             Assert.Equal(I18N.WRONG_CODE, B.Msg(MessageLogicType.WrongSmsCode).Text);
             L.OnClickedNextButtonOnExternalSmsConfirmationScreen(phone, code);

@@ -1,4 +1,4 @@
-using System.Diagnostics;
+using Tests.Shared;
 using Xunit;
 
 namespace Frontend.Tests
@@ -75,18 +75,10 @@ namespace Frontend.Tests
                 if (internetWorks)
                     return;
 
-                using (Process server = Phone.Start("LpServer", "--urls " + url))
+                using (new ServerStandIn(url))
                 {
-                    try
-                    {
-                        Assert.StartsWith("LpServer listening", server.StandardOutput.ReadLine());
-                        phone.Do("dialog Retry");
-                        Assert.Contains("English", phone.WaitFor("Choose your language"));
-                    }
-                    finally
-                    {
-                        server.Kill(true);
-                    }
+                    phone.Do("dialog Retry");
+                    Assert.Contains("English", phone.WaitFor("Choose your language"));
                 }
             }
         }

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
+using Tests.Shared;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -20,53 +18,8 @@ namespace Frontend.Tests
     {
     }
 
-    /// <summary>
-    /// The LpServer stand-in on a free port of 127.0.0.1, shared by the tests; its output (SMS codes) is kept.
-    /// </summary>
-    public class ServerFixture : IDisposable
+    public class ServerFixture : ServerStandIn
     {
-        private readonly Process _server;
-        private readonly List<string> _output = new List<string>();
-
-        public string Url { get; } = "http://127.0.0.1:" + FreePort();
-
-        public ServerFixture()
-        {
-            var listening = new ManualResetEventSlim();
-            _server = Phone.Start("LpServer", "--urls " + Url);
-            _server.OutputDataReceived += (s, e) =>
-            {
-                lock (_output)
-                    _output.Add(e.Data ?? "");
-                if (e.Data != null && e.Data.StartsWith("LpServer listening"))
-                    listening.Set();
-            };
-            _server.BeginOutputReadLine();
-            Assert.True(listening.Wait(60000), "LpServer did not start");
-        }
-
-        /// <summary>
-        /// The last SMS code the server printed for the phone.
-        /// </summary>
-        public string SmsCode(string phone)
-        {
-            lock (_output)
-                return _output.Last(l => l.StartsWith("SMS to " + phone + ": ")).Split(' ').Last();
-        }
-
-        public static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        public void Dispose()
-        {
-            _server.Kill(true);
-        }
     }
 
     /// <summary>
@@ -84,35 +37,11 @@ namespace Frontend.Tests
         {
             Data = data ?? Directory.CreateTempSubdirectory("phone").FullName;
             var args = "--data " + Data + " --set server_url=" + serverUrl + string.Concat(settings.Select(s => " --set " + s));
-            _device = Start("Device", args);
+            _device = ServerStandIn.Start("Device", args);
             _device.OutputDataReceived += (s, e) => _lines.Add(e.Data ?? "== exit");
             _device.ErrorDataReceived += (s, e) => { };
             _device.BeginOutputReadLine();
             _device.BeginErrorReadLine();
-        }
-
-        /// <summary>
-        /// Runs `dotnet <name>.dll` from the build output (beside the tests with --artifacts-path, else in the project).
-        /// </summary>
-        internal static Process Start(string name, string args)
-        {
-            string root = Root();
-            string dll = new[] { Path.Combine(AppContext.BaseDirectory, "..", ".."), Path.Combine(root, "stubs", name, "bin") }
-                .Where(Directory.Exists).SelectMany(d => Directory.GetFiles(d, name + ".dll", SearchOption.AllDirectories)).First();
-            var info = new ProcessStartInfo("dotnet", dll + " " + args)
-            {
-                RedirectStandardOutput = true, RedirectStandardError = true, RedirectStandardInput = true,
-                StandardOutputEncoding = Encoding.UTF8
-            };
-            return Process.Start(info);
-        }
-
-        private static string Root([CallerFilePath] string file = null)
-        {
-            string dir = Path.GetDirectoryName(file);
-            while (!File.Exists(Path.Combine(dir, "LoyaltyApp.slnx")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
         }
 
         /// <summary>
