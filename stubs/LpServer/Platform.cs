@@ -178,6 +178,10 @@ namespace LpServer
                 return "wrong-amount";
             if (cardId != null && !c.Client.BankCards.ContainsKey(int.Parse(cardId)))
                 return "unknown-bank-card";
+            XElement expiry = c.Req.Element("expiry");
+            int month = (int?)expiry?.Attribute("month") ?? 0, year = (int?)expiry?.Attribute("year") ?? 0;
+            if (cardId == null && (month < 1 || month > 12 || new DateTime(year, month, 1).AddMonths(1) <= DateTime.UtcNow))
+                return "invalid-card";
             if (!Store.GatewayApproves)
                 return "declined-by-bank";
             if (item == null)

@@ -32,7 +32,6 @@ namespace Frontend.Customviews
         {
             InputType = InputTypes.ClassPhone;
             FormatPhone(this, null);
-            TextChanged += FormatPhone;
         }
 
         private void FormatPhone(object sender, TextChangedEventArgs args)

@@ -45,7 +45,13 @@ namespace Frontend.Helpers {
 			return ConvertToAdapterItems(mainScreenCards);
 		}
 
-		public override void ProceedWithImageElement(AdapterViewHolder viewHolder, IMainScreenElement dataItem) {}
+		public override void ProceedWithImageElement(AdapterViewHolder viewHolder, IMainScreenElement dataItem) {
+			var abstractCard = dataItem as AbstractCard;
+			var imageView = viewHolder.FindViewById<ImageView>(Resource.Id.v2_element_image);
+			imageView.SetTag(Resource.String.tag_service_field_key, abstractCard.Id);
+			imageView.SetOnClickListener(this);
+			LoadImageAsynchronously(imageView, abstractCard.Id, viewHolder, abstractCard.PreviewImage.Image, abstractCard.Id + " " + abstractCard.Version + " " + (int) ImageType.Preview, SectionWideRowWidth, SectionWideRowWidth / 4);
+		}
 
 		public override void ProceedWithFeedbackElement(AdapterViewHolder viewHolder, IMainScreenElement element) {
 			// Other element types are logged and skipped, leaving the holder's views as they were.
@@ -179,6 +185,7 @@ namespace Frontend.Helpers {
 					LpBackend.Instance.OnClickedMoreButtonOnMainScreenSectionAndroid(Convert.ToInt32(v.GetTag(Resource.String.tag_service_field_key).ToString()));
 					break;
 				case Resource.Id.MainScreenRowCardWide:
+				case Resource.Id.v2_element_image:
 					LpBackend.Instance.OnClickedCardOnMainScreen(Convert.ToInt32(v.GetTag(Resource.String.tag_service_field_key).ToString()));
 					break;
 			}

@@ -157,10 +157,11 @@ namespace Android.App
 			bool singleTop = attr.LaunchMode == LaunchMode.SingleTop || flags.HasFlag(ActivityFlags.SingleTop);
 			var target = attr.LaunchMode == LaunchMode.SingleTask || flags.HasFlag(ActivityFlags.ClearTop) ? Activities.LastOrDefault(a => a.GetType() == type)
 				: singleTop && Top?.GetType() == type ? Top : null;
+			// As Android does, the screens above the target stop and go only once the target is resumed.
+			var above = target == null ? new List<Activity>() : Activities.Skip(Activities.IndexOf(target) + 1).Reverse().ToList();
 			if (target != null)
 			{
-				while (Top != target)
-					Destroy(Top, false);
+				MoveTo(Top, 1);
 				if (attr.LaunchMode == LaunchMode.Multiple && !singleTop)
 					Destroy(target, false);
 				else
@@ -168,6 +169,7 @@ namespace Android.App
 					MoveTo(target, 1);
 					target.OnNewIntent(intent);
 					MoveTo(target, 2);
+					above.ForEach(a => Destroy(a, false));
 					return;
 				}
 			}
@@ -182,6 +184,7 @@ namespace Android.App
 				Destroy(activity, true);
 			else
 				MoveTo(activity, 2);
+			above.ForEach(a => Destroy(a, false));
 			if (below == null || activity.IsFinishing)
 				return;
 			MoveTo(below, 0);

@@ -24,7 +24,7 @@ namespace BackendLibrary.Backend.ModelFolder
 
         public int GetOrderCount() => Categories.Sum(c => c.GetOrderCount());
 
-        public decimal GetOrderSum() => Categories.SelectMany(c => c.Cards.OfType<MenuCard>()).Sum(c => c.OrderCount * c.Price);
+        public decimal GetOrderSum() => Categories.SelectMany(c => c.Cards.OfType<MenuCard>()).Where(c => !c.PriceIsBonus).Sum(c => c.OrderCount * c.Price);
 
         public MainScreenElementType GetScreenCardType(ApplicationScreenType screen) => MainScreenElementType.SectionHeaderElement;
     }

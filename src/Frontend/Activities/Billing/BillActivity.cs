@@ -5,7 +5,7 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Widget;
 using BackendLibrary;
-using BackendLibrary.Utils.i18n;
+using BackendLibrary.Backend.EngineFolder;
 using Frontend.Customviews;
 
 namespace Frontend.Activities.Billing
@@ -37,7 +37,7 @@ namespace Frontend.Activities.Billing
             FindViewById<TextView>(Resource.Id.bill_total).Text = bill.TotalVisiblePrice;
 
             NavigationButtons = FindViewById<NavigationButtonsView>(Resource.Id.navigationButtons);
-            NavigationButtons.SetOneLongAccentButton(I18N.PAY, delegate { LpBackend.Instance.OnClickedPayButtonOnBillScreen(bill); });
+            NavigationButtons.SetOneLongAccentButton(Engine.Instance.Billing.PaymentButtonName, delegate { LpBackend.Instance.OnClickedPayButtonOnBillScreen(bill); });
         }
 
         private static string Line(string text, double value)

@@ -7,6 +7,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using BackendLibrary;
+using BackendLibrary.Backend.EngineFolder;
 using BackendLibrary.Backend.ModelFolder;
 using BackendLibrary.Backend.ModelFolder.Billing;
 using BackendLibrary.UserInterface;
@@ -25,6 +26,7 @@ namespace Frontend.Activities.Billing
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.billings_list);
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
+            SupportActionBar.Title = Engine.Instance.Billing.Header;
             _showPointsAction = false;
 
             var recyclerView = FindViewById<RecyclerView>(Resource.Id.billings_list_view);
