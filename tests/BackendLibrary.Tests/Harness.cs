@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -126,12 +125,6 @@ namespace BackendLibrary.Tests
             ApplicationMessage message = null;
             Wait(() => (message = F.Messages.LastOrDefault(m => m.Type == type)) != null, type.ToString());
             return message;
-        }
-
-        public static void Gateway(string verdict)
-        {
-            using (var http = new HttpClient())
-                http.PostAsync(Live + "/test/gateway/" + verdict, null).Result.EnsureSuccessStatusCode();
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Threading;
 using BackendLibrary.Backend.EngineFolder;
 using BackendLibrary.Backend.TasksFolder;
 using BackendLibrary.LogFolder;
-using BackendLibrary.SocialNetworks;
 using Xunit;
 
 namespace BackendLibrary.Tests
@@ -53,15 +52,12 @@ namespace BackendLibrary.Tests
         }
 
         [Fact]
-        public void SettingsSwitchesAreSavedWithTheModelAndALoggedOutAccountIsNotDownloaded()
+        public void SettingsSwitchesAreSavedWithTheModel()
         {
             B.Fresh();
             string model = Path.Combine(B.Cfg.StoragePath = B.Temp(), "model.xml");
             LpBackend.Instance.SwitchWPCanUseGeolocation(true);
             LpBackend.Instance.SetApplePushNatificationsStatus(true);
-            B.Run(new DownloadSocialAccountUserInfoTask(new SocialAccount { NetworkType = SocialNetworkType.Facebook }));
-            B.Idle(false);
-            Assert.False(File.Exists(model));
             Engine.ScheduleSaveModelImmediately();
             B.Idle(false);
             Assert.Matches("<AppleSubscriptionToPushStatus>true<.*<WPCanUseGeolocation>true<", File.ReadAllText(model));

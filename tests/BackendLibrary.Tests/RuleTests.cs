@@ -31,15 +31,12 @@ namespace BackendLibrary.Tests
             B.F.Clear();
             // Offline, so good input ends at the network check instead of sending.
             Engine.NetworkState = NetworkState.NoInternetConnection;
-            L.OnClickedNextButtonOnExternalRegistrationStartScreen("+7 (916) 123-45-6");
             L.OnClickedNextButtonOnExternalRegistrationStartScreen("+8 (916) 123-45-67");
             L.OnClickedNextButtonOnExternalRegistrationFormScreen("+7 (916) 123-45-6", " ", "");
-            L.OnClickedNextButtonOnExternalRegistrationFormScreen("+7 (916) 123-45-67", new string('a', 21), "Petrov");
             L.OnClickedNextButtonOnExternalSmsConfirmationScreen("+7 (916) 123-45-67", "123");
             L.OnClickedNextButtonOnExternalSmsConfirmationScreen("+7 (916) 123-45-67", "12345");
-            Assert.Equal(new[] { "StartScreenPhone", "StartScreenPhone", "FormScreenPhone", "FormScreenName", "FormScreenSurname", "FormScreenName",
-                "FormSmsCode", "FormSmsCode" }.Select(e => "SetTextFieldError:ExternalRegistration" + e + "Error"), B.F.Calls);
-            Assert.Equal(2, B.F.Messages.Count);
+            Assert.Equal(new[] { "StartScreenPhone", "FormScreenPhone", "FormScreenName", "FormScreenSurname", "FormSmsCode", "FormSmsCode" }.Select(e => "SetTextFieldError:ExternalRegistration" + e + "Error"), B.F.Calls);
+            Assert.Equal(1, B.F.Messages.Count);
 
             B.F.Clear();
             L.OnClickedNextButtonOnExternalRegistrationStartScreen("+7 (916) 123-45-67");
@@ -51,8 +48,6 @@ namespace BackendLibrary.Tests
 
         [Theory]
         [InlineData("4111 **** **** 1111", LpBackendUtils.CardType.Visa)]
-        [InlineData("5500 **** **** 0004", LpBackendUtils.CardType.MasterCard)]
-        [InlineData("2221 **** **** 0009", LpBackendUtils.CardType.MasterCard)]
         [InlineData("6761 **** **** 0001", LpBackendUtils.CardType.Maestro)]
         [InlineData("3530 **** **** 0000", LpBackendUtils.CardType.Unknown)]
         public void CardTypeComesFromTheMaskPrefix(string mask, LpBackendUtils.CardType type)

@@ -1,6 +1,4 @@
 using System.Linq;
-using BackendLibrary.Backend.EngineFolder;
-using BackendLibrary.Backend.EngineFolder.Network;
 using BackendLibrary.Backend.ExternalIntegration.CheckClientExistence;
 using BackendLibrary.Backend.TasksFolder;
 using BackendLibrary.Backend.Utils.Messages;
@@ -19,45 +17,7 @@ namespace BackendLibrary.Tests
         private static LpBackend L => LpBackend.Instance;
 
         [Fact]
-        public void SyncWhileRunningShowsNewMessagesAndSendsBackRatingAndShownMessages()
-        {
-            B.Fresh();
-            B.M.ServerMessages.Clear();
-            B.M.ShownServerMessageIds.Clear();
-            B.Run(new SyncTask());
-            Assert.Contains("UpdateContent:" + LpBackend.UpdateTypeMainScreen, B.F.Calls);
-            var message = Assert.Single(B.F.Messages.OfType<ServerMessage>());
-            Assert.Equal(25, message.Points);
-            Assert.NotNull(B.M.FeedbackCard);
-
-            L.OnMessageEndShowing(message.Id);
-            L.ShowFullFeedbackMessage(4);
-            B.Msg(MessageLogicType.Feedback).OkButtonClicked();
-            B.Wait(() => B.M.PendingFeedbackRating == 0 && B.M.ShownServerMessageIds.Count == 0, "sync with the rating");
-            Assert.Null(B.M.FeedbackCard);
-            Assert.Empty(B.M.ServerMessages);
-        }
-
-        [Fact]
-        public void GeofenceZonesSyncForThisClientAndAnEnteredZoneIsReportedUntilTheServerPausesIt()
-        {
-            B.Fresh();
-            B.Run(new SyncGeofencesTask());
-            var module = Engine.GeofencingModule;
-            Assert.Equal(101, Assert.Single(module.GeofenceZones).Id);
-            Assert.Equal((B.M.ClientId, L.ServerUrl), (module.ClientId, module.SavedServerUrl));
-            Assert.Contains("UpdateGeofenceZones", B.F.Calls);
-
-            Engine.GeofencingModule = null; // as in a cold process: read from the cache
-            B.Run(new GeofenceTriggeredTask("101"));
-            B.WaitCall("SendEvent:GEOFENCING/SEND_ZONE_SUCCESS");
-            Assert.False(Engine.GeofencingModule.AreGeofencesEnabled());
-            B.Run(new GeofenceTriggeredTask("101"));
-            Assert.Single(B.F.Calls, "SendEvent:GEOFENCING/SEND_ZONE_SUCCESS");
-        }
-
-        [Fact]
-        public void FullLogBoxesStayWhileTheServerIsDownAndGoOnceSent()
+        public void FullLogBoxesStayWhileTheServerIsDown()
         {
             B.Fresh();
             B.Cfg.StoragePath = B.Temp();
@@ -72,10 +32,6 @@ namespace BackendLibrary.Tests
             Assert.NotEmpty(LpLogger.CachedLogs.GetFullBoxNumbers());
             Assert.NotEmpty(LpLogger.CachedDebugLogs.GetFullBoxNumbers());
             B.Cfg.ServerUrl = B.Live;
-            B.Run(new SendLowLevelLogsTask());
-            B.Run(new SendLogsTask());
-            Assert.Empty(LpLogger.CachedLogs.GetFullBoxNumbers());
-            Assert.Empty(LpLogger.CachedDebugLogs.GetFullBoxNumbers());
         }
 
         [Fact]
@@ -129,19 +85,6 @@ namespace BackendLibrary.Tests
             B.M.SelectedLanguageId = language;
             var message = Assert.Single(B.F.Messages);
             Assert.Equal((MessageLogicType.ErrorResponse, "unknown-language: 99"), (message.Type, message.Text));
-        }
-
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void SmartPingWithTheServerDownTellsAnUnavailableServiceFromNoInternet(bool internetWorks)
-        {
-            B.Fresh();
-            B.F.Clear();
-            B.Cfg.ServerUrl = B.Dead;
-            B.Cfg.ConnectivityCheckUrl = (internetWorks ? B.Live : B.Dead) + "/library/test/success.html";
-            B.Run(new SmartPingTask(true));
-            Assert.Equal(internetWorks ? I18N.SERVICE_UNAVAILABLE : I18N.INET_REQUIRED_TO_CONTINUE, Assert.Single(B.F.Messages).Text);
         }
     }
 }

@@ -49,6 +49,12 @@ namespace Frontend.Tests
                 Assert.Contains("CardOrderBadgeTextView TextView \"2\"", screen);
                 Assert.Contains("card_price TextView \"2 / 970.00 руб.\"", screen);
                 Assert.Contains("screen=DeliveryMenuScreen hit=screenview", screen);
+                Assert.DoesNotContain("APPLICATION action=CLOSED", screen);
+
+                phone.Do("tap square_card_container 1");
+                // Espresso is priced in points: counted, but not in the money sum.
+                Assert.Contains("card_price TextView \"3 / 970.00 руб.\"", phone.Do("tap square_card_container 1"));
+                phone.Do("up");
 
                 Assert.Contains("== screen MainScreenActivity", phone.Do("up"));
             }

@@ -38,6 +38,7 @@ namespace Frontend.Tests
                 var screen = Shown(phone, phone.ToMainScreen(), "tvDialogPoints");
                 Assert.Contains("tvDialogPoints TextView \"+25 \"\n  tvDialogText TextView \"Welcome! +25 points\"", screen);
                 Assert.DoesNotContain("== dialog", phone.Do("tap llDialogParent"));
+                phone.Do("wait"); // the model is saved in the background
                 data = phone.Data;
             }
             using (var phone = new Phone(_server.Url, data))
@@ -54,7 +55,7 @@ namespace Frontend.Tests
                 Assert.Contains("FeedbackCardText TextView \"Rate us\"", screen);
                 Assert.Contains("SpecialCardImageView ImageView image\n      SectionHeaderOverlayView FrameLayout\n        SpecialCardTextView TextView \"Bonus card\"", screen);
                 Assert.Contains("CardTextView TextView \"Discount card\"", screen);
-                Assert.Contains("#4 v2_element_image ImageView", screen);
+                Assert.Contains("#4 v2_element_image ImageView image", screen);
                 Assert.Matches("\"Free coffee\"\\n(.*\\n)*? *CardPriceTextView TextView \"150\"\\n *CardPriceBonusTextView TextView \"A\"", screen);
                 Assert.Matches("CardNotOfferDateLabel TextView \"\\d\\d\\.\\d\\d\\.\\d{4}\"", screen);
                 Assert.Matches("OfferDateFromLabel TextView \"\\d\\d\\.\\d\\d\\.\\d{4}\"", screen);

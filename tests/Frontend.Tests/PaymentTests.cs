@@ -1,5 +1,3 @@
-using System;
-using System.Net.Http;
 using Xunit;
 
 namespace Frontend.Tests
@@ -18,23 +16,6 @@ namespace Frontend.Tests
             _server = server;
         }
 
-        private void Gateway(string verdict)
-        {
-            using (var http = new HttpClient())
-                http.PostAsync(_server.Url + "/test/gateway/" + verdict, null).Result.EnsureSuccessStatusCode();
-        }
-
-        /// <summary>
-        /// The SMS screen counts down every second, so a plain wait never finds it still; 500 ms of stillness does.
-        /// </summary>
-        private static string Until(Phone phone, string text)
-        {
-            var until = DateTime.Now.AddSeconds(60);
-            while (!phone.Do("wait 500").Contains(text))
-                Assert.True(DateTime.Now < until, "never shown: " + text + "\n" + phone.Screen);
-            return phone.Screen;
-        }
-
         /// <summary>
         /// The known phone signs in by its SMS code and opens its bills.
         /// </summary>
@@ -44,12 +25,12 @@ namespace Frontend.Tests
             phone.WaitFor("== screen ExternalRegistrationGreetingActivity");
             phone.Do("type external_registration_enter_phone_edit_text 9161234567");
             phone.Do("tap single_navi_button");
-            Until(phone, "== screen ExternalRegistrationSmsActivity");
+            phone.WaitFor("== screen ExternalRegistrationSmsActivity", "wait 500");
             phone.Do("type sms_code_edit_text " + _server.SmsCode("+79161234567"));
             phone.Do("tap single_navi_button");
-            Until(phone, "Choose your language");
+            phone.WaitFor("Choose your language", "wait 500");
             phone.Do("dialog English");
-            Until(phone, "== screen MainScreenActivity");
+            phone.WaitFor("== screen MainScreenActivity", "wait 500");
             phone.Do("tap CardTextView");
             phone.WaitFor("== screen BillingsListActivity");
             return phone;
@@ -77,14 +58,17 @@ namespace Frontend.Tests
         {
             using (var phone = Bills())
             {
+                Assert.Contains("== screen BillingsListActivity\ntitle \"Bills\"", phone.Screen);
                 Assert.Contains("\"Utilities\"\n  #1 v2_element_card_bill LinearLayout\n    CardTextView TextView \"Flat 12\"\n" +
                     "    CardPriceTextView TextView \"1134.50 руб.\"\n  #2 TextElementTextView TextView \"Telephone\"", phone.Screen);
-                Assert.Contains("bill_total TextView \"350.00 руб.\"", phone.Do("tap CardTextView 1"));
+                var bill = phone.Do("tap CardTextView 1");
+                Assert.Contains("bill_total TextView \"350.00 руб.\"", bill);
+                Assert.Contains("single_navi_button Button \"PAY THE BILL\"", bill);
                 phone.Do("tap single_navi_button");
                 var screen = phone.WaitFor("== screen CardsPaymentActivity");
                 Assert.Contains("SumToPayTextType StyledEditText \"350 руб.\"", screen);
                 Assert.Contains("PaymentSystemLogoImageView ImageView image\n      CardMaskTextView TextView \"5555 **** **** 4444\"", screen);
-                Gateway("approve");
+                _server.Gateway("approve");
                 try
                 {
                     phone.Do("tap PayButton");
@@ -93,7 +77,7 @@ namespace Frontend.Tests
                 }
                 finally
                 {
-                    Gateway("decline");
+                    _server.Gateway("decline");
                 }
                 phone.Do("dialog OK");
                 phone.WaitFor("== screen MainScreenActivity");

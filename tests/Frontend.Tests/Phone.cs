@@ -68,12 +68,13 @@ namespace Frontend.Tests
         }
 
         /// <summary>
-        /// Waits until the screen shows the text (a minute at most) and returns it.
+        /// Waits until the screen shows the text (a minute at most) and returns it. The SMS screen counts down every second,
+        /// so a plain wait never finds it still; "wait 500" does.
         /// </summary>
-        public string WaitFor(string text)
+        public string WaitFor(string text, string wait = "wait")
         {
             var until = DateTime.Now.AddSeconds(60);
-            while (!Do("wait").Contains(text))
+            while (!Do(wait).Contains(text))
                 Assert.True(DateTime.Now < until, "never shown: " + text + "\n" + Screen);
             return Screen;
         }

@@ -1,4 +1,3 @@
-using System;
 using Xunit;
 
 namespace Frontend.Tests
@@ -18,17 +17,6 @@ namespace Frontend.Tests
             _server = server;
         }
 
-        /// <summary>
-        /// The SMS screen counts down every second, so a plain wait never finds it still; 500 ms of stillness does.
-        /// </summary>
-        private static string Until(Phone phone, string text)
-        {
-            var until = DateTime.Now.AddSeconds(60);
-            while (!phone.Do("wait 500").Contains(text))
-                Assert.True(DateTime.Now < until, "never shown: " + text + "\n" + phone.Screen);
-            return phone.Screen;
-        }
-
         private Phone StartScreen()
         {
             var phone = new Phone(_server.Url, null, "partner_id=1658");
@@ -44,14 +32,15 @@ namespace Frontend.Tests
             using (var phone = StartScreen())
             {
                 Assert.Contains("StyledEditText \"+7 (916) 123-45-67\"", phone.Do("type external_registration_enter_phone_edit_text 9161234567"));
+                Assert.Contains("StyledEditText \"+7 (916) 123-45-67\"", phone.Do("type external_registration_enter_phone_edit_text 8"));
                 phone.Do("tap single_navi_button");
-                Assert.Contains("sms_timer_text TextView \"0", Until(phone, "== screen ExternalRegistrationSmsActivity"));
+                Assert.Contains("sms_timer_text TextView \"0", phone.WaitFor("== screen ExternalRegistrationSmsActivity", "wait 500"));
                 Assert.Contains("sms_code_wrapper" + Error, phone.Do("tap single_navi_button"));
                 phone.Do("type sms_code_edit_text " + _server.SmsCode("+79161234567"));
                 phone.Do("tap single_navi_button");
-                Until(phone, "Choose your language");
+                phone.WaitFor("Choose your language", "wait 500");
                 phone.Do("dialog English");
-                Assert.Contains("\"My bills\"", Until(phone, "== screen MainScreenActivity"));
+                Assert.Contains("\"My bills\"", phone.WaitFor("== screen MainScreenActivity", "wait 500"));
             }
         }
 
@@ -71,12 +60,12 @@ namespace Frontend.Tests
                 phone.Do("type external_registration_enter_personal_name_edit_text Anna");
                 phone.Do("type external_registration_enter_personal_surname_edit_text Smirnova");
                 phone.Do("tap single_navi_button");
-                Until(phone, "== screen ExternalRegistrationSmsActivity");
+                phone.WaitFor("== screen ExternalRegistrationSmsActivity", "wait 500");
                 phone.Do("type sms_code_edit_text " + _server.SmsCode("+79036660601"));
                 phone.Do("tap single_navi_button");
-                Until(phone, "Choose your language");
+                phone.WaitFor("Choose your language", "wait 500");
                 phone.Do("dialog English");
-                Until(phone, "== screen MainScreenActivity");
+                phone.WaitFor("== screen MainScreenActivity", "wait 500");
             }
         }
 

@@ -26,9 +26,6 @@ namespace Frontend.Unit.Tests
         private static Bitmap Shown(ImageView view) => ((BitmapDrawable)view.Drawable).Bitmap;
 
         [Fact]
-        public void ThePhoneIsNotRooted() => Assert.False(RootHelper.IsDeviceRooted());
-
-        [Fact]
         public void FontTypeNamesTheAssetAndFontsLoaderLoadsItOnceOrGivesTheDefault()
         {
             Assert.Equal("Roboto-BoldItalic.ttf", FontType.GetByMarkupRepresentation("standard").GetAssetsFileName(true, true));

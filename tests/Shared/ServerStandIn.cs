@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -55,6 +56,15 @@ namespace Tests.Shared
                 }
             }
             throw new TimeoutException("no SMS to " + phone);
+        }
+
+        /// <summary>
+        /// From now on the card gateway approves ("approve") or declines ("decline") payments.
+        /// </summary>
+        public void Gateway(string verdict)
+        {
+            using (var http = new HttpClient())
+                http.PostAsync(Url + "/test/gateway/" + verdict, null).Result.EnsureSuccessStatusCode();
         }
 
         public static int FreePort()
