@@ -68,7 +68,7 @@ namespace BackendLibrary
 
         public AbstractCard GetCard(int cardId) => Model.FindCard(cardId);
 
-        public bool IsBlackBerry() => false;
+        public bool IsBlackBerry() => PlatformConfiguration.GetManufacturer() == "BlackBerry";
 
         public bool IsLoggedIn(SocialNetworkType networkType) => false;
 

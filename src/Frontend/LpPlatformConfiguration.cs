@@ -1,5 +1,9 @@
 using System;
 using Android.App;
+using Android.Content;
+using Android.Net;
+using Android.Net.Wifi;
+using Android.OS;
 using BackendLibrary.config;
 
 namespace Frontend
@@ -19,12 +23,14 @@ namespace Frontend
         public string ConnectivityCheckUrl => GetString(Resource.String.connectivity_check_url);
         public string StoragePath => Application.Context.FilesDir.AbsolutePath;
 
-        // The phone is taken to be on Wi-Fi, with mobile data off.
-        public bool IsCellularDataEnabled() => false;
-        public bool IsWiFiEnabled() => true;
-        public bool IsConnectedViaWiFi() => true;
+        public bool IsCellularDataEnabled() => Connectivity.GetNetworkInfo(ConnectivityType.Mobile)?.IsConnectedOrConnecting == true;
+        public bool IsWiFiEnabled() => ((WifiManager)Application.Context.GetSystemService(Context.WifiService)).IsWifiEnabled;
+        public bool IsConnectedViaWiFi() => Connectivity.ActiveNetworkInfo?.Type == ConnectivityType.Wifi;
+        public string GetManufacturer() => Build.Manufacturer;
 
         public int GetScreenWidthPx() => Application.Context.Resources.DisplayMetrics.WidthPixels;
+
+        private static ConnectivityManager Connectivity => (ConnectivityManager)Application.Context.GetSystemService(Context.ConnectivityService);
 
         private static string GetString(int id) => Application.Context.Resources.GetString(id);
     }

@@ -150,6 +150,11 @@ namespace Device
                 case "boot":
                     DeviceHost.Boot();
                     return null;
+                case "network":
+                    if (!new[] { "wifi", "mobile", "off" }.Contains(arg))
+                        return "no network " + arg;
+                    DeviceHost.Network = arg;
+                    return null;
                 case "start":
                     // As an instrumentation test starts an activity of the app: start <Activity> [name=int …]
                     var intent = new Intent(DeviceHost.App, DeviceHost.AppAssembly.GetTypes().FirstOrDefault(t => t.Name == arg));

@@ -195,6 +195,7 @@ namespace BackendLibrary.Tests
         public bool IsCellularDataEnabled() => false;
         public bool IsWiFiEnabled() => false;
         public bool IsConnectedViaWiFi() => false;
+        public string GetManufacturer() => "Google";
         public int GetScreenWidthPx() => 720;
     }
 

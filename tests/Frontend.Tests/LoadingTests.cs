@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using Tests.Shared;
 using Xunit;
 
@@ -80,6 +82,19 @@ namespace Frontend.Tests
                     phone.Do("dialog Retry");
                     Assert.Contains("English", phone.WaitFor("Choose your language"));
                 }
+            }
+        }
+
+        [Fact]
+        public void WithTheRadiosOffAndTheServerDownLoadingStopsOnTheNoInternetMessage()
+        {
+            string url = "http://127.0.0.1:" + ServerFixture.FreePort();
+            using (var phone = new Phone(url, null, "connectivity_check_url=" + url + "/library/test/success.html"))
+            {
+                phone.Do("network off");
+                Assert.Contains("button1 Button \"Retry\"", phone.WaitFor("An internet connection is required to continue."));
+                var logs = Directory.GetFiles(Path.Combine(phone.Data, "files", "logs", "main")).Select(File.ReadAllText);
+                Assert.Contains(logs, l => l.Contains("LpNetworkTurnedOffException"));
             }
         }
     }

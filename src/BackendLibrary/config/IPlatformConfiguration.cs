@@ -18,6 +18,10 @@ namespace BackendLibrary.config
         bool IsCellularDataEnabled();
         bool IsWiFiEnabled();
         bool IsConnectedViaWiFi();
+        /// <summary>
+        /// The phone's maker, as Android's Build.MANUFACTURER.
+        /// </summary>
+        string GetManufacturer();
         int GetScreenWidthPx();
     }
 }

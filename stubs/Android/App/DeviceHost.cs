@@ -28,6 +28,8 @@ namespace Android.App
 		// --set name=value; wins over values/*.xml.
 		public static readonly Dictionary<string, string> Settings = new Dictionary<string, string>();
 		public static bool LocationEnabled = true;
+		// The phone's connection: "wifi" (Wi-Fi on and connected), "mobile" (Wi-Fi off, mobile data on) or "off".
+		public static string Network = "wifi";
 		public static Application App;
 		// The last is on top.
 		public static readonly List<Activity> Activities = new List<Activity>();

@@ -13,11 +13,12 @@ namespace Android.Content
 {
 	public abstract class Context : Java.Lang.Object
 	{
-		public const string AlarmService = "alarm", LayoutInflaterService = "layout_inflater", LocationService = "location", NotificationService = "notification";
+		public const string AlarmService = "alarm", ConnectivityService = "connectivity", LayoutInflaterService = "layout_inflater", LocationService = "location", NotificationService = "notification", WifiService = "wifi";
 
 		private static readonly Dictionary<string, Java.Lang.Object> SystemServices = new Dictionary<string, Java.Lang.Object>
 		{
-			{ AlarmService, new AlarmManager() }, { LocationService, new Android.Locations.LocationManager() }, { NotificationService, new NotificationManager() }
+			{ AlarmService, new AlarmManager() }, { ConnectivityService, new Android.Net.ConnectivityManager() }, { LocationService, new Android.Locations.LocationManager() },
+			{ NotificationService, new NotificationManager() }, { WifiService, new Android.Net.Wifi.WifiManager() }
 		};
 
 		public Resources Resources => Resources.Instance;

@@ -1,4 +1,4 @@
-// Stand-in for Android.Locations and Android.Net of Xamarin.Android.
+// Stand-in for Android.Locations, Android.Net and Android.Net.Wifi of Xamarin.Android; the connection is DeviceHost.Network.
 using Android.App;
 
 namespace Android.Locations
@@ -23,5 +23,28 @@ namespace Android.Net
 		private Uri(string text) { _text = text; }
 		public static Uri Parse(string uriString) => new Uri(uriString);
 		public override string ToString() => _text;
+	}
+
+	public enum ConnectivityType { Mobile = 0, Wifi = 1 }
+
+	public class ConnectivityManager : Java.Lang.Object
+	{
+		public NetworkInfo ActiveNetworkInfo => DeviceHost.Network == "off" ? null : new NetworkInfo(DeviceHost.Network == "wifi" ? ConnectivityType.Wifi : ConnectivityType.Mobile);
+		public NetworkInfo GetNetworkInfo(ConnectivityType networkType) => new NetworkInfo(networkType);
+	}
+
+	public class NetworkInfo : Java.Lang.Object
+	{
+		internal NetworkInfo(ConnectivityType type) { Type = type; }
+		public ConnectivityType Type { get; private set; }
+		public bool IsConnectedOrConnecting => DeviceHost.Network == (Type == ConnectivityType.Wifi ? "wifi" : "mobile");
+	}
+}
+
+namespace Android.Net.Wifi
+{
+	public class WifiManager : Java.Lang.Object
+	{
+		public bool IsWifiEnabled => DeviceHost.Network == "wifi";
 	}
 }

@@ -46,6 +46,7 @@ namespace Android.OS
 	public static class Build
 	{
 		public static string Tags => "release-keys";
+		public static string Manufacturer => "Google";
 
 		public static class VERSION
 		{
