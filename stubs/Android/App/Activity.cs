@@ -1,6 +1,5 @@
 // Stand-in for the Android.App components of Xamarin.Android.
 using System;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.Content;
@@ -29,11 +28,7 @@ namespace Android.App
 
 		public string Title
 		{
-			get
-			{
-				var attr = GetType().GetCustomAttribute<ActivityAttribute>();
-				return _title ?? (attr == null ? null : attr.Label) ?? "";
-			}
+			get { return _title ?? ""; }
 			set { _title = value; DeviceHost.Changed(); }
 		}
 
@@ -49,8 +44,6 @@ namespace Android.App
 		public virtual void OnBackPressed() => Finish();
 		public void RunOnUiThread(Action action) => DeviceHost.RunOnUi(action);
 		public T FindViewById<T>(int id) where T : View => Window.DecorView.FindViewById<T>(id);
-		public View FindViewById(int id) => Window.DecorView.FindViewById(id);
-		public void SetContentView(View view) => Window.SetContent(view);
 
 		public void SetContentView(int layoutResID)
 		{
@@ -73,7 +66,6 @@ namespace Android.App
 
 	public abstract class Service : ContextWrapper
 	{
-		public Service() { }
 		public virtual void OnCreate() { }
 		public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
 		public abstract IBinder OnBind(Intent intent);
@@ -115,15 +107,13 @@ namespace Android.App
 	public enum StartCommandResult { Sticky = 1, NotSticky = 2 }
 
 	[Flags]
-	public enum StartCommandFlags { Retry = 2 }
+	public enum StartCommandFlags { }
 
 	public enum Result { Ok = -1 }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ActivityAttribute : Attribute
 	{
-		public string Label { get; set; }
-		public string Icon { get; set; }
 		public string Theme { get; set; }
 		public bool MainLauncher { get; set; }
 		public bool NoHistory { get; set; }

@@ -25,9 +25,7 @@ namespace Android.Content
 		public string PackageName => DeviceHost.PackageName;
 		public Context ApplicationContext => DeviceHost.App;
 		public Java.IO.File FilesDir => new Java.IO.File(DeviceHost.FilesDir);
-		public string GetString(int resId) => Resources.GetString(resId);
 		public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
-		public void StartActivity(Type type) => StartActivity(new Intent(this, type));
 		public void SendBroadcast(Intent intent) => DeviceHost.Broadcast(intent);
 
 		public Java.Lang.Object GetSystemService(string name)
@@ -66,7 +64,6 @@ namespace Android.Content
 
 		internal Type ComponentType;
 
-		public Intent() { }
 		public Intent(string action) { Action = action; }
 		public Intent(Context packageContext, Type type) { ComponentType = type; }
 
@@ -85,7 +82,6 @@ namespace Android.Content
 		public Intent PutExtra(string name, string value) => Put(name, value);
 		public Intent PutExtra(string name, bool value) => Put(name, value);
 		public Intent PutExtra(string name, int value) => Put(name, value);
-		public Intent PutExtra(string name, long value) => Put(name, value);
 		public Intent PutExtra(string name, double value) => Put(name, value);
 		public string GetStringExtra(string name) => Extras == null ? null : Extras.GetString(name);
 		public bool GetBooleanExtra(string name, bool defaultValue) => Extras == null ? defaultValue : Extras.GetBoolean(name, defaultValue);
@@ -178,8 +174,6 @@ namespace Android.Content
 
 	public interface IDialogInterface
 	{
-		void Cancel();
-		void Dismiss();
 	}
 
 

@@ -101,7 +101,6 @@ namespace Android.Content.Res
 	{
 		internal static readonly AssetManager Instance = new AssetManager();
 
-		public Stream Open(string fileName) => File.Exists(PathOf(fileName)) ? File.OpenRead(PathOf(fileName)) : throw new Java.IO.IOException(fileName);
 		internal string PathOf(string fileName) => Path.Combine(DeviceHost.AppBase, "Assets", fileName);
 	}
 }

@@ -18,7 +18,7 @@ namespace Android.Gms.Location
 
 	public static class Geofence
 	{
-		public const int GeofenceTransitionEnter = 1, GeofenceTransitionExit = 2, GeofenceTransitionDwell = 4;
+		public const int GeofenceTransitionEnter = 1;
 	}
 
 	public sealed class GeofencingEvent : Java.Lang.Object

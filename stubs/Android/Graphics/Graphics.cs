@@ -31,7 +31,7 @@ namespace Android.Graphics
 		}
 	}
 
-	public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
+	public enum TypefaceStyle { Normal = 0 }
 
 	public sealed class Typeface : Java.Lang.Object
 	{
@@ -103,7 +103,6 @@ namespace Android.Graphics.Drawables
 
 	public class BitmapDrawable : Drawable
 	{
-		public BitmapDrawable(Bitmap bitmap) { Bitmap = bitmap; }
 		public BitmapDrawable(Resources res, Bitmap bitmap) { Bitmap = bitmap; }
 		public Bitmap Bitmap { get; private set; }
 	}

@@ -1,16 +1,13 @@
 // Stand-in for the Java.Lang binding of Xamarin.Android (java.lang).
 using System;
 using System.Globalization;
-using Android.Runtime;
 
 namespace Java.Lang
 {
-	public class Object : IDisposable
+	public class Object
 	{
 		public Object() { }
-		protected Object(IntPtr javaReference, JniHandleOwnership transfer) { }
 		public Class Class => Class.FromType(GetType());
-		public void Dispose() { }
 		public static implicit operator Object(int value) => new Boxed(value);
 		public static explicit operator int(Object value) => (int)((Boxed)value).Value;
 	}

@@ -10,7 +10,6 @@ namespace Geofence.Plugin.Abstractions
 {
 	public interface IGeofence
 	{
-		IReadOnlyDictionary<string, GeofenceCircularRegion> Regions { get; }
 		void StartMonitoring(IList<GeofenceCircularRegion> regions);
 		void StopMonitoringAllRegions();
 	}
@@ -30,14 +29,10 @@ namespace Geofence.Plugin.Abstractions
 			bool notifyOnExit = true, bool notifyOnStay = false, bool showNotification = true, bool persistent = true)
 		{
 			Id = id;
-			Latitude = latitude;
-			Longitude = longitude;
 			NotifyOnEntry = notifyOnEntry;
 		}
 
 		public string Id { get; private set; }
-		public double Latitude { get; private set; }
-		public double Longitude { get; private set; }
 		public bool NotifyOnEntry { get; private set; }
 	}
 
@@ -80,8 +75,6 @@ namespace Geofence.Plugin
 		private sealed class Monitor : IGeofence
 		{
 			internal readonly Dictionary<string, GeofenceCircularRegion> Map = new Dictionary<string, GeofenceCircularRegion>();
-
-			public IReadOnlyDictionary<string, GeofenceCircularRegion> Regions => Map;
 
 			public void StartMonitoring(IList<GeofenceCircularRegion> regions)
 			{

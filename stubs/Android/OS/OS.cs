@@ -13,7 +13,6 @@ namespace Android.OS
 		public Bundle() { _map = new Dictionary<string, object>(); }
 		public Bundle(Bundle bundle) { _map = new Dictionary<string, object>(bundle._map); }
 		public bool ContainsKey(string key) => _map.ContainsKey(key);
-		public void PutString(string key, string value) => _map[key] = value;
 		public void PutInt(string key, int value) => _map[key] = value;
 		public void PutLong(string key, long value) => _map[key] = value;
 		public string GetString(string key) => Get(key, (string)null);

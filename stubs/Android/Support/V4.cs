@@ -31,7 +31,6 @@ namespace Android.Support.V4.App
 		public void SetStyle(int style, int theme) { }
 		public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
 		public virtual void OnDismiss(IDialogInterface dialog) => Activity.SupportFragmentManager.Fragments.Remove(this);
-		public void Show(FragmentManager manager, string tag) => manager.BeginTransaction().Add(this, tag).Commit();
 
 		public override void OnStart()
 		{

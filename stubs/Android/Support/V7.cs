@@ -18,12 +18,10 @@ namespace Android.Support.V7.App
 
 	public class ActionBar : Java.Lang.Object
 	{
-		public const int DisplayHomeAsUp = 4;
 		private string _title;
 
 		public string Title { get { return _title; } set { _title = value; DeviceHost.Changed(); } }
-		public int DisplayOptions { get; set; }
-		public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayOptions = showHomeAsUp ? DisplayOptions | DisplayHomeAsUp : DisplayOptions & ~DisplayHomeAsUp;
+		public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
 	}
 }
 
@@ -68,7 +66,6 @@ namespace Android.Support.V7.Widget
 			{
 				int type = _adapter.GetItemViewType(position);
 				var holder = _pool.GetRecycledView(type) ?? _adapter.CreateViewHolder(this, type);
-				holder.AdapterPosition = position;
 				holder.ItemId = _adapter.HasStableIds ? _adapter.GetItemId(position) : -1;
 				_holders.Add(holder);
 				_adapter.OnBindViewHolder(holder, position);
@@ -114,7 +111,6 @@ namespace Android.Support.V7.Widget
 			protected ViewHolder(Android.Views.View itemView) { ItemView = itemView; }
 			public Android.Views.View ItemView { get; private set; }
 			public int ItemViewType { get; internal set; }
-			public int AdapterPosition { get; internal set; } = -1;
 			public long ItemId { get; internal set; }
 		}
 
@@ -169,11 +165,8 @@ namespace Android.Support.V7.Widget
 
 	public class GridLayoutManager : LinearLayoutManager
 	{
-		private SpanSizeLookup _spanSizeLookup;
-
-		public GridLayoutManager(Context context, int spanCount) : base(context) { SpanCount = spanCount; }
-		public int SpanCount { get; private set; }
-		public void SetSpanSizeLookup(SpanSizeLookup spanSizeLookup) => _spanSizeLookup = spanSizeLookup;
+		public GridLayoutManager(Context context, int spanCount) : base(context) { }
+		public void SetSpanSizeLookup(SpanSizeLookup spanSizeLookup) { }
 
 		public abstract class SpanSizeLookup : Java.Lang.Object
 		{

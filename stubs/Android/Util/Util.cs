@@ -6,8 +6,6 @@ namespace Android.Util
 	public static class Log
 	{
 		public static int Debug(string tag, string msg) => Write("D", tag, msg);
-		public static int Info(string tag, string msg) => Write("I", tag, msg);
-		public static int Error(string tag, string msg) => Write("E", tag, msg);
 
 		private static int Write(string level, string tag, string msg)
 		{
@@ -33,6 +31,5 @@ namespace Android.Util
 
 	public interface IAttributeSet
 	{
-		string GetAttributeValue(string namespaceURI, string name);
 	}
 }

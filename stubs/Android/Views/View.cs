@@ -48,7 +48,6 @@ namespace Android.Views
 		public IViewParent Parent { get; internal set; }
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 		public TouchDelegate TouchDelegate { get; set; }
-		public int BackgroundResource { get; private set; }
 		public bool Focusable { get; set; }
 		public ViewStates Visibility { get { return _visibility; } set { _visibility = value; DeviceHost.Changed(); } }
 		public bool Enabled { get { return _enabled; } set { _enabled = value; DeviceHost.Changed(); } }
@@ -56,12 +55,11 @@ namespace Android.Views
 		public void SetTag(int key, Java.Lang.Object tag) => _tags[key] = tag;
 		public Java.Lang.Object GetTag(int key) => _tags.ContainsKey(key) ? _tags[key] : null;
 		public void SetOnClickListener(IOnClickListener l) => _listener = l;
-		public void SetBackgroundResource(int resid) => BackgroundResource = resid;
+		public void SetBackgroundResource(int resid) { }
 		// Nothing is measured.
 		public void GetHitRect(Rect outRect) => outRect.Set(0, 0, 0, 0);
 		public void StartAnimation(Animation animation) => animation.Start();
 		public T FindViewById<T>(int id) where T : View => (T)Find(id);
-		public View FindViewById(int id) => Find(id);
 		internal virtual View Find(int id) => Id == id ? this : null;
 
 		public bool Post(Action action)
@@ -98,7 +96,6 @@ namespace Android.Views
 		public int ChildCount => _children.Count;
 		public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
 		public void AddView(View child) => AddView(child, -1, null);
-		public void AddView(View child, LayoutParams @params) => AddView(child, -1, @params);
 		internal virtual LayoutParams NewParams(int width, int height) => new LayoutParams(width, height);
 
 		public void AddView(View child, int index, LayoutParams @params)

@@ -2,9 +2,7 @@
 using System;
 using Android.App;
 using Android.Content;
-using Android.Content.Res;
 using Android.Graphics;
-using Android.Runtime;
 using Android.Text;
 using Android.Text.Method;
 using Android.Util;
@@ -18,22 +16,18 @@ namespace Android.Widget
 		private string _hint;
 		private IInputFilter[] _filters = new IInputFilter[0];
 
-		protected TextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		public TextView(Context context, IAttributeSet attrs = null) : base(context, attrs) { }
-		public TextView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs) { }
 		public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
 		public event EventHandler<TextChangedEventArgs> TextChanged;
 		public string Hint { get { return _hint; } set { _hint = value; DeviceHost.Changed(); } }
 		public InputTypes InputType { get; set; }
 		public IKeyListener KeyListener { get; set; } = TextKeyListener.Instance;
 		public IMovementMethod MovementMethod { get; set; }
-		public Typeface Typeface { get; private set; }
-		public float TextSize { get; private set; }
 		public int SelectionStart { get; private set; }
 		internal virtual bool IsEditor => false;
 		public void SetFilters(IInputFilter[] filters) => _filters = filters;
-		public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
-		public void SetTextSize(ComplexUnitType unit, float size) => TextSize = TypedValue.ApplyDimension(unit, size, Resources.Instance.DisplayMetrics);
+		public void SetTypeface(Typeface tf, TypefaceStyle style) { }
+		public void SetTextSize(ComplexUnitType unit, float size) { }
 		public void SetLinkTextColor(Color color) { }
 		public void Append(Java.Lang.ICharSequence text) => Replace(_text.Length, 0, text.ToString(), SelectionStart);
 		internal void SetSelectionAt(int index) => SelectionStart = index;
@@ -96,9 +90,7 @@ namespace Android.Widget
 
 	public class EditText : TextView
 	{
-		protected EditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		public EditText(Context context, IAttributeSet attrs = null) : base(context, attrs) { }
-		public EditText(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs) { }
 		internal override bool IsEditor => true;
 		public void SetSelection(int index) => SetSelectionAt(index);
 	}

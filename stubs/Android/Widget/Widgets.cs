@@ -24,16 +24,9 @@ namespace Android.Widget
 		}
 	}
 
-	public class ScrollView : FrameLayout
-	{
-		public ScrollView(Context context, IAttributeSet attrs = null) : base(context, attrs) { }
-	}
-
 	public class LinearLayout : ViewGroup
 	{
-		protected LinearLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 		public LinearLayout(Context context, IAttributeSet attrs = null) : base(context, attrs) { }
-		public LinearLayout(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs) { }
 		internal override ViewGroup.LayoutParams NewParams(int width, int height) => new LayoutParams(width, height);
 
 		public new class LayoutParams : MarginLayoutParams
@@ -88,22 +81,13 @@ namespace Android.Widget
 		private int _progress;
 
 		public ProgressBar(Context context, IAttributeSet attrs = null) : base(context, attrs) { }
-		public int Max { get; set; } = 100;
 		public int Progress { get { return _progress; } set { _progress = value; DeviceHost.Changed(); } }
 	}
 
 	public abstract class BaseAdapter : Java.Lang.Object
 	{
-		internal ListView Owner;
-
 		public abstract int Count { get; }
 		public abstract View GetView(int position, View convertView, ViewGroup parent);
-
-		public void NotifyDataSetChanged()
-		{
-			if (Owner != null)
-				Owner.RequestLayout();
-		}
 	}
 
 	public class ArrayAdapter<T> : BaseAdapter
@@ -154,7 +138,7 @@ namespace Android.Widget
 		private bool _layoutRequested;
 
 		public ListView(Context context, IAttributeSet attrs = null) : base(context, attrs) { }
-		public BaseAdapter Adapter { get { return _adapter; } set { (_adapter = value).Owner = this; RequestLayout(); } }
+		public BaseAdapter Adapter { get { return _adapter; } set { _adapter = value; RequestLayout(); } }
 
 		internal void RequestLayout()
 		{
