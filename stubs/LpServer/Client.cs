@@ -1,17 +1,14 @@
 // LpServer, stand-in for the partner's servers: what it knows of one app installation (by client-id).
 using System.Collections.Generic;
-using System.Xml.Linq;
 
 namespace LpServer
 {
     public class Client
     {
-        public string Id, PartnerId, PublicId, LanguageId, CityId, PushToken, PromoCode, Best2PayToken;
+        public string Id, PartnerId, PublicId, LanguageId, CityId, PromoCode;
         public long PromoExpiry;
         public readonly List<int> Ratings = new List<int>();
         public readonly HashSet<string> ShownMessages = new HashSet<string>();
-        public readonly List<string> OpenUrlTriggers = new List<string>(), GeofenceEvents = new List<string>(), Certificates = new List<string>();
-        public readonly List<XElement> Logs = new List<XElement>(), Forms = new List<XElement>();
         public readonly Dictionary<string, string> UserData = new Dictionary<string, string>();
         public readonly Dictionary<string, (string Code, long Until)> DigitalCodes = new Dictionary<string, (string Code, long Until)>();
         public readonly Dictionary<int, string> BankCards = new Dictionary<int, string>();

@@ -51,10 +51,9 @@ namespace LpServer
         public static object Sync(Call c)
         {
             Client client = c.Client;
-            client.PushToken = c.A("push-token") ?? client.PushToken;
             string trigger = c.A("open-url-trigger-card-id");
-            if (trigger != null)
-                client.OpenUrlTriggers.Add(c.Card(trigger)?.Id() ?? throw new ApiError("unknown-card", trigger));
+            if (trigger != null && c.Card(trigger) == null)
+                throw new ApiError("unknown-card", trigger);
             client.Ratings.AddRange(c.Req.Elements("feedback").Select(f => int.Parse(f.Attribute("rating").Value)));
             client.ShownMessages.UnionWith(c.Req.GetElementsList("shown-messages", "message").Select(m => m.Id()));
             XElement p = c.Partner;
@@ -79,7 +78,6 @@ namespace LpServer
             string id = c.A("geofence-id"), cooldown = (string)zones.Attribute("cooldown-minutes");
             if (zones.Elements().All(z => z.Id() != id))
                 throw new ApiError("unknown-zone", id);
-            c.Client.GeofenceEvents.Add(id + "@" + Xml.Now);
             return cooldown == null ? null : new XElement("disable-geofencing", new XAttribute("until-timestamp", Xml.Now + long.Parse(cooldown) * 60000));
         }
 
@@ -92,7 +90,6 @@ namespace LpServer
         public static object Log(Call c)
         {
             List<XElement> got = c.Req.GetElementsList("logs", "log").Concat(c.Req.GetElementsList("blackbox-records", "record")).ToList();
-            c.Client.Logs.AddRange(got);
             return Xml.V("received", got.Count);
         }
 
@@ -119,8 +116,6 @@ namespace LpServer
             Dictionary<string, string> answers = c.Req.GetElementsList("answers", "answer").ToDictionary(a => a.Attribute("question-id").Value, a => a.Value);
             bool success = card.Descendants("question").All(q => (string)q.Attribute("required") != "true"
                 || !string.IsNullOrWhiteSpace(answers.GetValueOrDefault(q.Id())));
-            if (success)
-                c.Client.Forms.Add(c.Req);
             return new object[] { Xml.V("success", success), Xml.T("result-text", card.Attribute(success ? "ok" : "fail").Value) };
         }
 
@@ -135,7 +130,7 @@ namespace LpServer
             return Xml.V("code", code.Code);
         }
 
-        public static object GetBest2payToken(Call c) => Xml.V("token", c.Client.Best2PayToken = Guid.NewGuid().ToString("N"));
+        public static object GetBest2payToken(Call c) => Xml.V("token", Guid.NewGuid().ToString("N"));
 
         public static object SendUserData(Call c)
         {
@@ -186,8 +181,6 @@ namespace LpServer
                 return "declined-by-bank";
             if (item == null)
                 Store.Paid[c.Pid + bill] = Store.Paid.GetValueOrDefault(c.Pid + bill) + amount;
-            else
-                c.Client.Certificates.Add(itemId);
             if (cardId == null && Convert.ToBoolean(c.A("remember")))
                 c.Client.BankCards[++Store.LastBankCardId] = pan.Substring(0, 4) + " **** **** " + pan.Substring(pan.Length - 4);
             return null;
