@@ -216,11 +216,5 @@ namespace Frontend
             public const int Tag = 0x7F070005;
             public const int tag_service_field_key = 0x7F070006;
         }
-
-        public partial class Style
-        {
-            public const int SyveTorTheme = 0x7F080000;
-            public const int SyveTorTheme_Greeting = 0x7F080001;
-        }
     }
 }

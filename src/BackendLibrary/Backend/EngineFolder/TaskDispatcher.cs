@@ -38,16 +38,6 @@ namespace BackendLibrary.Backend.EngineFolder
             new Thread(Run) { IsBackground = true, Name = "TaskDispatcher" }.Start();
         }
 
-        public void Stop()
-        {
-            lock (_queue)
-            {
-                CurrentState = State.Stopped;
-                _queue.Clear();
-                Monitor.PulseAll(_queue);
-            }
-        }
-
         /// <summary>
         /// A task equal to one still waiting in the queue is dropped.
         /// </summary>
@@ -78,13 +68,9 @@ namespace BackendLibrary.Backend.EngineFolder
                 Task task;
                 lock (_queue)
                 {
-                    while (_queue.Count == 0 && CurrentState == State.Running)
+                    while (_queue.Count == 0)
                     {
                         Monitor.Wait(_queue);
-                    }
-                    if (CurrentState == State.Stopped)
-                    {
-                        return;
                     }
                     task = _queue[0];
                     _queue.RemoveAt(0);
