@@ -30,12 +30,15 @@ namespace Device
         public static void Main(string[] args)
         {
             DeviceHost.DataDir = Path.Combine(Path.GetTempPath(), "device-" + Guid.NewGuid().ToString("N"));
+            bool boot = false;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--data")
                     DeviceHost.DataDir = args[i + 1];
                 else if (args[i] == "--set")
                     DeviceHost.Settings[args[i + 1].Split('=')[0]] = args[i + 1].Substring(args[i + 1].IndexOf('=') + 1);
+                else if (args[i] == "--start")
+                    boot = args[i + 1] == "boot";
             }
             // The app is the assembly with [ResourceDesigner(IsApplication = true)]; the manifest facts are its attributes.
             foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
@@ -47,7 +50,11 @@ namespace Device
             DeviceHost.Post(() =>
             {
                 app.OnCreate();
-                app.StartActivity(new Intent(app, launcher));
+                // A phone that has just restarted starts the app's process for the boot broadcast, with no activity.
+                if (boot)
+                    DeviceHost.Boot();
+                else
+                    app.StartActivity(new Intent(app, launcher));
             });
             new Thread(ReadCommands) { IsBackground = true }.Start();
             while (!_quit)
@@ -129,6 +136,9 @@ namespace Device
                 case "type":
                     var field = Find(arg, null) as TextView;
                     return field == null ? "no field " + arg : DeviceHost.Type(field, rest ?? "") ? null : "not editable " + arg;
+                case "backspace":
+                    var edited = Find(arg, rest) as TextView;
+                    return edited == null ? "no field " + arg : DeviceHost.Backspace(edited) ? null : "not editable " + arg;
                 case "back":
                     DeviceHost.Back();
                     return null;

@@ -131,6 +131,7 @@ namespace Android.App
 		}
 
 		public static bool Type(TextView view, string text) => view.Type(text);
+		public static bool Backspace(TextView view) => view.Backspace();
 		public static void Push(string text) => App.SendBroadcast(new Intent(PushSharp.Client.PushClient.ActionReceive).PutExtra("message", text));
 		public static bool EnterGeofence(string regionId) => Geofence.Plugin.CrossGeofence.Enter(regionId);
 

@@ -69,6 +69,16 @@ namespace Android.Widget
 			return true;
 		}
 
+		// The backspace key: the character before the caret.
+		internal bool Backspace()
+		{
+			if (!IsEditor || KeyListener == null || !Focusable || !Enabled)
+				return false;
+			if (SelectionStart > 0)
+				Replace(SelectionStart - 1, 1, "", SelectionStart - 1);
+			return true;
+		}
+
 		private void Replace(int start, int before, string insert, int caret)
 		{
 			if (BeforeTextChanged != null)
