@@ -49,13 +49,10 @@ namespace Frontend
         }
 			
         /// <summary>
-        /// Work runs on the UI thread of the current activity, so nothing happens when the context
-        /// is not an Activity.
+        /// Work runs on the main thread, with or without an activity (after a reboot there is none).
         /// </summary>
         public static void UpdateGeofenceZonesAndInitGeofencing(){
-			var a = LpFrontend.Context as Activity;
-			if(a!=null){
-				a.RunOnUiThread(()=>{
+				new Handler(Looper.MainLooper).Post(()=>{
 					try{
 						var geofenceModule = Engine.GeofencingModule;
 						// With no zones the existing monitoring is left untouched.
@@ -90,11 +87,9 @@ namespace Frontend
 						CrossGeofence.Current.StartMonitoring(cgcr);
 						StartService();
 					}catch(Exception e){
-
+						LpLogger.LOG_E("Cannot update geofence zones", e);
 					}
 				});
-			}
-
         }
         /// <summary>
         /// Id of the most recently entered zone, as a string; empty until an entry occurs.

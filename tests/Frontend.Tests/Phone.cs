@@ -33,10 +33,13 @@ namespace Frontend.Tests
         public string Data { get; }
         public string Screen { get; private set; }
 
+        /// <summary>
+        /// Each setting is name=value (a string setting of the app) or a device option such as "--start boot".
+        /// </summary>
         public Phone(string serverUrl, string data = null, params string[] settings)
         {
             Data = data ?? Directory.CreateTempSubdirectory("phone").FullName;
-            var args = "--data " + Data + " --set server_url=" + serverUrl + string.Concat(settings.Select(s => " --set " + s));
+            var args = "--data " + Data + " --set server_url=" + serverUrl + string.Concat(settings.Select(s => (s.StartsWith("--") ? " " : " --set ") + s));
             _device = ServerStandIn.Start("Device", args);
             _device.OutputDataReceived += (s, e) => _lines.Add(e.Data ?? "== exit");
             _device.ErrorDataReceived += (s, e) => { };

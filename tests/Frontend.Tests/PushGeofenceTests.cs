@@ -106,13 +106,18 @@ namespace Frontend.Tests
         [Fact]
         public void BootSetsTheZonesUpAgain()
         {
+            string data;
             using (var phone = Open())
             {
                 phone.Do("boot");
                 var screen = phone.Do("geofence 101");
                 Assert.DoesNotContain("! no zone", screen);
                 Assert.Contains(Entered, screen);
+                data = phone.Data;
             }
+            // After a restart the app's process starts for the boot broadcast alone, with no activity.
+            using (var phone = new Phone(_server.Url, data, "--start boot"))
+                Assert.Contains("== screen none", phone.WaitFor(Entered, "geofence 101"));
         }
     }
 }

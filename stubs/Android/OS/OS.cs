@@ -53,9 +53,18 @@ namespace Android.OS
 		}
 	}
 
+	// One thread has a looper: the device's UI thread.
+	public class Looper : Java.Lang.Object
+	{
+		public static Looper MainLooper { get; } = new Looper();
+	}
+
 	public class Handler : Java.Lang.Object
 	{
 		private int _generation;
+
+		public Handler() { }
+		public Handler(Looper looper) { }
 
 		public bool Post(Action action) => PostDelayed(action, 0);
 		public void RemoveCallbacksAndMessages(Java.Lang.Object token) => _generation++;
