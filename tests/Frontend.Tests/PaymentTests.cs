@@ -108,7 +108,10 @@ namespace Frontend.Tests
                 // A 17th digit is beyond the 19-character filter.
                 Assert.Contains("cardNumberInput EditText \"4111 1111 1111 1112\"", phone.Do("type cardNumberInput 11111111129"));
                 Assert.Contains("actualityPeriodInput EditText \"12/\"", phone.Do("type actualityPeriodInput 12"));
-                Assert.Contains("actualityPeriodInput EditText \"12/30\"", phone.Do("type actualityPeriodInput 301"));
+                // Backspace takes the separator, then the month's digit.
+                phone.Do("backspace actualityPeriodInput");
+                Assert.Contains("actualityPeriodInput EditText \"1\"", phone.Do("backspace actualityPeriodInput"));
+                Assert.Contains("actualityPeriodInput EditText \"12/30\"", phone.Do("type actualityPeriodInput 2301"));
                 Assert.Contains("cvvInput EditText \"123\"", phone.Do("type cvvInput 1234"));
                 var screen = phone.Do("tap single_navi_button");
                 Assert.Contains("message TextView \"Check the card data\"", screen);

@@ -104,13 +104,13 @@ namespace Frontend.Activities
                 return;
             }
             int oldCarretPosition = _cardNumberInput.SelectionStart;
-            // When text shrank and the caret sits just after a group space, deleting only that
-            // space would be undone by the regrouping below, so the space and the digit after it
-            // are removed from the previous text instead.
-            if (textChangedEventArgs.AfterCount < textChangedEventArgs.BeforeCount)
+            // When one character is deleted and it was a group space, deleting only that space
+            // would be undone by the regrouping below, so the space and the digit before it are
+            // removed from the previous text instead, and the caret moves back past that digit.
+            if (textChangedEventArgs.AfterCount == 0 && textChangedEventArgs.BeforeCount == 1)
                 if (oldCarretPosition > 1)
-                    if (_prevCardNumberText[oldCarretPosition - 1] == ' ')
-                        _cardNumberInput.Text = _prevCardNumberText.Remove(oldCarretPosition - 1, 2);
+                    if (_prevCardNumberText[oldCarretPosition] == ' ')
+                        _cardNumberInput.Text = _prevCardNumberText.Remove(--oldCarretPosition, 2);
             // Converts the caret from a formatted index to a digits-only index by dropping one
             // separator per five characters. For example, caret 10 in "1234 5678 90" gives 10 - 2
             // = 8 digits.
@@ -152,14 +152,15 @@ namespace Frontend.Activities
 
         /// <summary>
         /// Inserts "/" after the first two characters, so "1225" becomes "12/25", within the
-        /// 5-character filter. The caret is always moved to the end, and the handler is detached
-        /// while Text is set to avoid re-entry.
+        /// 5-character filter; a deletion that leaves two characters adds none, so the month can be
+        /// erased. The caret is always moved to the end, and the handler is detached while Text is
+        /// set to avoid re-entry.
         /// </summary>
         private void ActualityPeriodInputOnTextChanged(object sender, TextChangedEventArgs textChangedEventArgs)
         {
             _actualityPeriodInput.TextChanged -= ActualityPeriodInputOnTextChanged;
             string newText = _actualityPeriodInput.Text.Replace("/", "");
-            if (newText.Length == 2)
+            if (newText.Length == 2 && textChangedEventArgs.AfterCount > textChangedEventArgs.BeforeCount)
                 newText += "/";
             else if (newText.Length > 2)
                 newText = newText.Insert(2, "/");

@@ -46,7 +46,8 @@ namespace Frontend.Fragments
 				
 				base.OnCreate(savedInstanceState);
 				// Throws when no message has that id or it is not a ServerMessage; the catch then
-				// leaves _message null, which every later callback checks.
+				// leaves _message null, which every later callback checks, and dismisses the
+				// fragment, as its dialog does not exist yet.
 				_message = (ServerMessage)LpBackend.Instance.GetMessageById(Arguments.GetLong ("MESSAGE_ID"));
 				_pointsValue = _message.Points;
 				_pointsText = _message.Text;
@@ -54,9 +55,7 @@ namespace Frontend.Fragments
 			} 
 			catch(Exception e){
 				LpLogger.LOG_W ("Super error in OnCreate of SuperPointsDialogFragment ", e);
-				if (Dialog != null) {
-					Dialog.Cancel ();
-				}
+				Dismiss ();
 			}
 		}
 

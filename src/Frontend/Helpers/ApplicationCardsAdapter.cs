@@ -306,6 +306,7 @@ namespace Frontend.Helpers {
 
             var cardOrderBadgeContainer = cardViewHolder.FindViewById<View>(Resource.Id.CardOrderBadgeContainer);
             var cardOrderBadgeTextView = cardViewHolder.FindViewById<TextView>(Resource.Id.CardOrderBadgeTextView);
+            cardOrderBadgeContainer.Visibility = ViewStates.Gone;
             if (card is MenuCard) {
                 var orderCount = (card as MenuCard).OrderCount;
                 cardOrderBadgeContainer.Visibility = orderCount > 0 ? ViewStates.Visible : ViewStates.Gone;
@@ -391,6 +392,7 @@ namespace Frontend.Helpers {
 
             var cardOrderBadgeContainer = cardViewHolder.FindViewById<View>(Resource.Id.CardOrderBadgeContainer);
             var cardOrderBadgeTextView = cardViewHolder.FindViewById<TextView>(Resource.Id.CardOrderBadgeTextView);
+            cardOrderBadgeContainer.Visibility = ViewStates.Gone;
             if (section is MenuCategory) {
                 var orderCount = (section as MenuCategory).GetOrderCount();
                 cardOrderBadgeContainer.Visibility = orderCount > 0 ? ViewStates.Visible : ViewStates.Gone;

@@ -89,8 +89,9 @@ namespace Frontend.Helpers {
 
 					imageView.SetImageBitmap(bitmap);
 				}
-			} else {
-				// A cancelled or failed decode clears the view rather than leaving a stale image.
+			} else if (this == GetBitmapWorkerTask(imageView)) {
+				// A cancelled or failed decode clears the view it still waits on rather than leaving
+				// a stale image; a view rebound to another task keeps that task's image.
 				imageView.SetImageDrawable(null);
 			}
 
@@ -105,8 +106,8 @@ namespace Frontend.Helpers {
 				}
 			}
 
-			// Views without an AsyncDrawable yield null, so a finished decode is neither shown nor
-			// cached for them.
+			// Views without an AsyncDrawable yield null, so a finished decode is neither shown,
+			// cached nor cleared for them.
 			return null;
 		}
 
@@ -124,7 +125,9 @@ namespace Frontend.Helpers {
 		/// Call only after Execute, since _task is assigned there.
 		/// </summary>
 		public void Cancel(bool cancel) {
-			_task.Dispose();
+			// A task still decoding cannot be disposed; its result is dropped as cancelled instead.
+			if (_task.IsCompleted)
+				_task.Dispose();
 			IsCancelled = cancel;
 		}
 	}

@@ -84,8 +84,9 @@ namespace Frontend.Helpers
 			// the same id but different sizes therefore share whichever bitmap was cached first.
 			var newBitmap = await LoadScaledDownBitmapForDisplayAsync(imageBytes, desiredWidth, desiredHeight);
 
-			// store the image in the cache
-			Put(bitmapIdJava, newBitmap);
+			// store the image in the cache; bytes that do not decode give null, which clears the view
+			if (newBitmap != null)
+				Put(bitmapIdJava, newBitmap);
 
 			ct.ThrowIfCancellationRequested();
 

@@ -65,10 +65,14 @@ namespace Frontend.Helpers {
 			var dismissButton = viewHolder.FindViewById<TextView>(Resource.Id.FeedbackCardDismissButton);
 			dismissButton.Text = I18N.LEAVE_FEEDBACK_NOT_THIS_TIME.ToUpper();
 
-			dismissButton.Click += (sender, args) => {
-				LpBackend.Instance.OnClickedDismissButtonOnFeedbackMessageCard();
-				NotifyItemRemoved(1);
-			};
+			// Holders are reused, so the dismiss handler is attached only once per layout instance.
+			if (dismissButton.GetTag(Resource.String.tag_service_field_key) == null) {
+				dismissButton.SetTag(Resource.String.tag_service_field_key, true);
+				dismissButton.Click += (sender, args) => {
+					LpBackend.Instance.OnClickedDismissButtonOnFeedbackMessageCard();
+					NotifyItemRemoved(1);
+				};
+			}
 			var rating = viewHolder.FindViewById<CustomRatingLayout>(Resource.Id.FeedbackCardRating);
 			// Holders are reused, so the rating handler is attached only once per layout instance.
 			if (!rating.isRatingChangeHandlerSet()) {

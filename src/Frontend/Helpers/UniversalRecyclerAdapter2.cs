@@ -68,7 +68,8 @@ namespace Frontend.Helpers
         /// <summary>
         /// If this holder already has a load running for the same object, nothing is done.
         /// Otherwise any older load for this ImageView is cancelled first, so a recycled holder
-        /// never shows a stale bitmap. The task is removed only when the load reports success.
+        /// never shows a stale bitmap. The task is removed only when the load reports success and
+        /// is still the one registered for the view.
         /// </summary>
         protected async void LoadImageAsynchronously(ImageView imageView, int objectId, AdapterViewHolder cardViewHolder, byte[] imageBytes,
             string cacheId, int desiredWidth = 0, int desiredHeight = 0)
@@ -91,7 +92,7 @@ namespace Frontend.Helpers
             cardViewHolder.PutBitmapLoaderTask(imageView, task);
             try
             {
-                if (await task.AsyncTask)
+                if (await task.AsyncTask && cardViewHolder.GetBitmapLoaderTask(imageView) == task)
                 {
                     cardViewHolder.RemoveBitmapLoaderTask(imageView);
                 }

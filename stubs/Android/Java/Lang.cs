@@ -9,6 +9,7 @@ namespace Java.Lang
 		public Object() { }
 		public Class Class => Class.FromType(GetType());
 		public static implicit operator Object(int value) => new Boxed(value);
+		public static implicit operator Object(bool value) => new Boxed(value);
 		public static explicit operator int(Object value) => (int)((Boxed)value).Value;
 	}
 
