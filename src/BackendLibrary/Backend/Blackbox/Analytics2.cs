@@ -118,12 +118,11 @@ namespace BackendLibrary.Backend.Blackbox
 			} catch { }
 		}
 
-		/// <summary>
-		/// This method has no try/catch, so any exception from the tracker reaches the caller.
-		/// </summary>
 		public void CARD_VALIDATED(AbstractCard card)
 		{
-			GoogleAnalytics.CARD_VALIDATED(card);
+			try {
+				GoogleAnalytics.CARD_VALIDATED(card);
+			} catch { }
 		}
 
 		public void MESSAGE_OPENED(MessageLogicType type, params AnalyticsOption[] options)

@@ -292,7 +292,7 @@ namespace BackendLibrary.Backend.Blackbox
 			// not be null, or ToString throws.
 			string strValue1 = "";
 			string strValue2 = "";
-			if (options.Length == 1) { 
+			if (options.Length >= 1) { 
 				strValue1 = options[0].Value.ToString();
 			} 
 			if (options.Length == 2) {

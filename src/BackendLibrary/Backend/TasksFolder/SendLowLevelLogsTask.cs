@@ -31,9 +31,8 @@ namespace BackendLibrary.Backend.TasksFolder
 				if (logs == null || logs.Length == 0)
 				{
 					LpLogger.CachedDebugLogs.DeleteCacheBox(boxNumber);
-					// An empty box is deleted, but the return also stops the remaining boxes until
-					// the next run.
-					return;
+					// An empty box is deleted, and the remaining boxes are still sent.
+					continue;
 				}
 
 				// Logs carry their own client id; the first non-empty one wins, otherwise the

@@ -42,9 +42,7 @@ namespace BackendLibrary.Backend.Network.Responses
                 }
                 catch (Exception e)
                 {
-                    // If the id attribute itself is missing, this line throws again inside the
-                    // catch, and that escapes the constructor.
-                    LogFolder.LpLogger.LOG_W("Cannot parce bill category: " + xElementsCtegory.Attribute("id").Value, e);
+                    LogFolder.LpLogger.LOG_W("Cannot parce bill category: " + xElementsCtegory.Attribute("id")?.Value, e);
                 }
             }
             IEnumerable<XElement> xElementsBills = xElementResult.GetElementsList("bills", "bill");
