@@ -261,10 +261,10 @@ namespace BackendLibrary
             // Strips the prefix and keeps only the digits, then puts the prefix back. The result
             // is the prefix followed by the bare national number, which is sent to the server. The
             // formatted phone is also passed along for display.
-            var prefix = phone.Replace(PhonePrefix, "");
+            var phoneWithoutPrefix = phone.Replace(PhonePrefix, "");
 
             var phoneWithCountry = PhonePrefix +
-                new string(prefix.ToCharArray().Where(Char.IsDigit).ToArray()).Aggregate("", (current, sym) => current + sym);
+                new string(phoneWithoutPrefix.ToCharArray().Where(Char.IsDigit).ToArray()).Aggregate("", (current, sym) => current + sym);
 
             Frontend.ShowLoadingIndicator(BackendLibrary.Utils.i18n.I18N.PLEASE_WAIT);
 

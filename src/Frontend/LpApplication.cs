@@ -63,12 +63,12 @@ namespace Frontend
 							CrossGeofence.Current.StopMonitoringAllRegions ();
 						}
 						CrossGeofence.Initialize<CrossGeofenceListener>();
-						var cgcr = new List<GeofenceCircularRegion>();
+						var regions = new List<GeofenceCircularRegion>();
 						foreach (GeofenceZone zone in geofenceModule.GeofenceZones){
 							// At most 100 zones are registered; any further zones are ignored in
 							// list order.
-							if(cgcr.Count >= 100) break;
-							cgcr.Add(new GeofenceCircularRegion(zone.Id.ToString(), 
+							if(regions.Count >= 100) break;
+							regions.Add(new GeofenceCircularRegion(zone.Id.ToString(), 
 								zone.Latitude, 
 								zone.Longitude, 
 								zone.Radius, 
@@ -84,7 +84,7 @@ namespace Frontend
 							return;
 						}
 
-						CrossGeofence.Current.StartMonitoring(cgcr);
+						CrossGeofence.Current.StartMonitoring(regions);
 						StartService();
 					}catch(Exception e){
 						LpLogger.LOG_E("Cannot update geofence zones", e);
@@ -158,8 +158,8 @@ namespace Frontend
         {
             try
             {
-                var clistner = CrossGeofence.GeofenceListener as CrossGeofenceListener;
-                if (clistner!=null) clistner.IsGeofencinAvailable = false;
+                var listener = CrossGeofence.GeofenceListener as CrossGeofenceListener;
+                if (listener!=null) listener.IsGeofencinAvailable = false;
                 LpLogger.LOG_W(String.Format("[GFNC] {0} - {1}: {2}", "CrossGeofence", "Error", error));
 
 				if (CrossGeofence.IsInitialized)

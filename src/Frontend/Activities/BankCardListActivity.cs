@@ -58,7 +58,7 @@ namespace Frontend.Activities
             _bankCardListAdapter.Update();
         }
 
-        protected override void OnContentUpdated(Bundle param = null)
+        protected override void OnContentUpdated(Bundle bundle = null)
         {
             _bankCardListAdapter.Update();
         }

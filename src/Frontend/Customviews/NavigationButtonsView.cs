@@ -76,8 +76,8 @@ namespace Frontend.Customviews
             InfoButtonContainer.Visibility = ViewStates.Gone;
             PriceContainer.Visibility = ViewStates.Gone;
 
-            var hamButtonTypeface = FontsLoader.LoadTypeface(context, FontsLoader.IconFontFilename);
-            InfoButton.SetTypeface(hamButtonTypeface, TypefaceStyle.Normal);
+            var iconTypeface = FontsLoader.LoadTypeface(context, FontsLoader.IconFontFilename);
+            InfoButton.SetTypeface(iconTypeface, TypefaceStyle.Normal);
 
             InfoButton.Text = FontsLoader.IconFontSymbols.LetterI;
         }

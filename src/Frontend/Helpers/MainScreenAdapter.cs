@@ -129,20 +129,20 @@ namespace Frontend.Helpers {
 
 		public override void ProceedWithWideCardElement(AdapterViewHolder viewHolder, IMainScreenElement element) {
 			var abstractCard = element as AbstractCard;
-			var mainScreenSpecialCard = viewHolder.FindViewById<View>(Resource.Id.MainScreenRowCardWide);
-			mainScreenSpecialCard.SetTag(Resource.String.tag_service_field_key, abstractCard.Id);
-			mainScreenSpecialCard.SetOnClickListener(this);
+			var mainScreenCardRow = viewHolder.FindViewById<View>(Resource.Id.MainScreenRowCardWide);
+			mainScreenCardRow.SetTag(Resource.String.tag_service_field_key, abstractCard.Id);
+			mainScreenCardRow.SetOnClickListener(this);
 
 			PopulateCardContent(viewHolder, abstractCard, SectionWideRowWidth, CardImageHeight);
 		}
 
 		public override void ProceedWithSimpleCardElement(AdapterViewHolder viewHolder, IMainScreenElement element) {
-			var mainScreenSpecialCard = viewHolder.FindViewById<View>(Resource.Id.MainScreenRowCardWide);
+			var mainScreenCardRow = viewHolder.FindViewById<View>(Resource.Id.MainScreenRowCardWide);
 			if (element is AbstractCard) {
 				var abstractCard = element as AbstractCard;
 				PopulateCardContent(viewHolder, abstractCard, SectionRowWidth, CardImageHeight);
-				mainScreenSpecialCard.SetTag(Resource.String.tag_service_field_key, abstractCard.Id);
-				mainScreenSpecialCard.SetOnClickListener(this);
+				mainScreenCardRow.SetTag(Resource.String.tag_service_field_key, abstractCard.Id);
+				mainScreenCardRow.SetOnClickListener(this);
 			}
 		}
 

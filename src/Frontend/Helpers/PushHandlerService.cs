@@ -183,9 +183,9 @@ namespace Frontend.Helpers
 			// The id comes from the seconds count modulo 100000, so a push arriving in a different
 			// second usually gets its own notification. Two pushes in the same second replace each
 			// other. For example, 1234567 seconds gives 21313 + 34567 = 55880.
-			int mNotificationId = (int)(21313 + seconds % 100000);
+			int notificationId = (int)(21313 + seconds % 100000);
 
-            notificationManager.Notify(mNotificationId, builder.Build());
+            notificationManager.Notify(notificationId, builder.Build());
         }
 
     }

@@ -116,10 +116,10 @@ namespace Frontend.Helpers
         /// </summary>
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)
         {
-            AdapterViewHolder item = viewHolder as AdapterViewHolder;
+            AdapterViewHolder adapterViewHolder = viewHolder as AdapterViewHolder;
             try
             {
-                ProceedWithItem(item, _items[position].ItemType, _items[position].DataItem);
+                ProceedWithItem(adapterViewHolder, _items[position].ItemType, _items[position].DataItem);
             }
             catch (ArgumentOutOfRangeException)
             {

@@ -290,15 +290,15 @@ namespace BackendLibrary.Backend.Blackbox
 		{
 			// A missing option gives an empty string. Options[0].Value and options[1].Value must
 			// not be null, or ToString throws.
-			string strValue1 = "";
-			string strValue2 = "";
+			string action = "";
+			string label = "";
 			if (options.Length >= 1) { 
-				strValue1 = options[0].Value.ToString();
+				action = options[0].Value.ToString();
 			} 
 			if (options.Length == 2) {
-				strValue2 = options[1].Value.ToString();
+				label = options[1].Value.ToString();
 			} 
-			LpBackend.Instance.LpGoogleAnalyticsTracker.SendEvent(eventKey, strValue1, strValue2, 0);
+			LpBackend.Instance.LpGoogleAnalyticsTracker.SendEvent(eventKey, action, label, 0);
 		}
 
 		public void SET_VALUE(AnalyticsOption.AnalyticsValues type, int value){

@@ -21,16 +21,16 @@ namespace BackendLibrary.Backend.TasksFolder
 		public override void ExecuteTask()
 		{
 			var request = new GetCitiesRequest();
-			string requestBytes = request.GenerateRequestAndCatchExceptions();
+			string post = request.GenerateRequestAndCatchExceptions();
 
-			if (string.IsNullOrWhiteSpace(requestBytes))
+			if (string.IsNullOrWhiteSpace(post))
 			{
 				throw new LpEmptyRequestException();
 			}
 
 			// Necessary tasks get 3 attempts, others 1.
 			int retryCount = IsNecessaryTask ? 3 : 1;
-			Response response = ServerRequester.SendPostRequest(requestBytes, "get-cities", ToString(), retryCount).Result;
+			Response response = ServerRequester.SendPostRequest(post, "get-cities", ToString(), retryCount).Result;
 
 			if (response == null)
 			{

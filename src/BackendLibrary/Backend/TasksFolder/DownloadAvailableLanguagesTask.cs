@@ -23,15 +23,15 @@ namespace BackendLibrary.Backend.TasksFolder
 		public override void ExecuteTask()
 		{
 			var request = new GetLanguagesRequest();
-			string requestBytes = request.GenerateRequestAndCatchExceptions();
+			string post = request.GenerateRequestAndCatchExceptions();
 
-			if (string.IsNullOrWhiteSpace(requestBytes))
+			if (string.IsNullOrWhiteSpace(post))
 			{
 				throw new LpEmptyRequestException();
 			}
 
 			int retryCount = IsNecessaryTask ? 3 : 1;
-			Response response = ServerRequester.SendPostRequest(requestBytes, "get-languages", ToString(), retryCount).Result;
+			Response response = ServerRequester.SendPostRequest(post, "get-languages", ToString(), retryCount).Result;
 
 			if (response == null)
 			{

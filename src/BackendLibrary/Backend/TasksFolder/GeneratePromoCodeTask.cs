@@ -23,14 +23,14 @@ namespace BackendLibrary.Backend.TasksFolder
 			try
 			{
 				var request = new GenerateInviteFriendPromoCodeRequest();
-				string requestBytes = request.GenerateRequestAndCatchExceptions();
+				string post = request.GenerateRequestAndCatchExceptions();
 
-				if (string.IsNullOrWhiteSpace(requestBytes))
+				if (string.IsNullOrWhiteSpace(post))
 				{
 					throw new LpEmptyRequestException();
 				}
 
-				Response response = ServerRequester.SendPostRequest(requestBytes, "generate-invite-friend-promo-code", ToString()).Result;
+				Response response = ServerRequester.SendPostRequest(post, "generate-invite-friend-promo-code", ToString()).Result;
 
 				if (response == null)
 				{

@@ -23,15 +23,15 @@ namespace BackendLibrary.Backend.TasksFolder
 		public override void ExecuteTask()
 		{
 			var request = new GetBest2PayTokenRequest();
-			string requestBytes = request.GenerateRequestAndCatchExceptions();
+			string post = request.GenerateRequestAndCatchExceptions();
 
-			if (string.IsNullOrWhiteSpace(requestBytes))
+			if (string.IsNullOrWhiteSpace(post))
 			{
 				throw new LpEmptyRequestException();
 			}
 
 			// Not a necessary task, so the request is sent without a retry count.
-			Response response = ServerRequester.SendPostRequest(requestBytes, "get-best2pay-token", ToString()).Result;
+			Response response = ServerRequester.SendPostRequest(post, "get-best2pay-token", ToString()).Result;
 
 			if (response == null)
 			{

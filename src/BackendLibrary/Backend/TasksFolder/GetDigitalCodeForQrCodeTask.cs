@@ -25,9 +25,9 @@ namespace BackendLibrary.Backend.TasksFolder
 			// .Result, leaves response null and falls into the "function unavailable" message.
 			HintsCenter.IsShowingHintNow = false;
 			GetDigitalCodeForQrCodeRequest request = new GetDigitalCodeForQrCodeRequest(_qrString);
-			string requestBytes = request.GenerateRequestAndCatchExceptions();
+			string post = request.GenerateRequestAndCatchExceptions();
 
-			if (string.IsNullOrWhiteSpace(requestBytes))
+			if (string.IsNullOrWhiteSpace(post))
 			{
 				throw new LpEmptyRequestException();
 			}
@@ -35,7 +35,7 @@ namespace BackendLibrary.Backend.TasksFolder
 			Response response = null;
 			try
 			{
-				response = ServerRequester.SendPostRequest(requestBytes, "get-digital-code-for-qrcode", ToString()).Result;
+				response = ServerRequester.SendPostRequest(post, "get-digital-code-for-qrcode", ToString()).Result;
 			}
 			catch{}
 

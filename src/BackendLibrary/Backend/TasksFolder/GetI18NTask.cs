@@ -19,15 +19,15 @@ namespace BackendLibrary.Backend.TasksFolder
 		public override void ExecuteTask()
 		{
 			var request = new GetI18NRequest();
-			string requestBytes = request.GenerateRequestAndCatchExceptions();
+			string post = request.GenerateRequestAndCatchExceptions();
 
-			if (string.IsNullOrWhiteSpace(requestBytes))
+			if (string.IsNullOrWhiteSpace(post))
 			{
 				throw new LpEmptyRequestException();
 			}
 
 			int retryCount = IsNecessaryTask ? 3 : 1;
-			Response response = ServerRequester.SendPostRequest(requestBytes, "get-i18n", ToString(), retryCount).Result;
+			Response response = ServerRequester.SendPostRequest(post, "get-i18n", ToString(), retryCount).Result;
 
 			if (response == null)
 			{

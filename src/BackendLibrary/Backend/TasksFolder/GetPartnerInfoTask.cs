@@ -17,15 +17,15 @@ namespace BackendLibrary.Backend.TasksFolder
 		public override void ExecuteTask()
 		{
 			var request = new GetPartnerInfoRequest();
-			string requestBytes = request.GenerateRequestAndCatchExceptions();
+			string post = request.GenerateRequestAndCatchExceptions();
 
-			if (string.IsNullOrWhiteSpace(requestBytes))
+			if (string.IsNullOrWhiteSpace(post))
 			{
 				throw new LpEmptyRequestException();
 			}
 
 			int retryCount = IsNecessaryTask ? 3 : 1;
-			Response response = ServerRequester.SendPostRequest(requestBytes, "get-partner-info", ToString(), retryCount).Result;
+			Response response = ServerRequester.SendPostRequest(post, "get-partner-info", ToString(), retryCount).Result;
 
 			if (response == null)
 			{

@@ -48,13 +48,13 @@ namespace BackendLibrary.Backend.TasksFolder
 				}
 
 				var request = new LogRequest(logs, null, clientId);
-				string requestBytes = request.GenerateRequestAndCatchExceptions();
-				if (string.IsNullOrWhiteSpace(requestBytes))
+				string post = request.GenerateRequestAndCatchExceptions();
+				if (string.IsNullOrWhiteSpace(post))
 				{
 					return;
 				}
 
-				var response = ServerRequester.SendPostRequest(requestBytes, "log", ToString()).Result;
+				var response = ServerRequester.SendPostRequest(post, "log", ToString()).Result;
 				if (response != null)
 				{
 					// A box is deleted only after a non-null response, so a failed send is retried

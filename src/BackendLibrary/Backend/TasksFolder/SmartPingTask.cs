@@ -25,10 +25,10 @@ namespace BackendLibrary.Backend.TasksFolder
             // Up to three attempts, one second apart, so a dead server costs about 3 s plus the
             // request timeouts before the fallback check.
             for (int i = 0; i < RetryMaxTimes; i++) {
-                var str = PingOurServer();
+                var pingResponse = PingOurServer();
                 // The ping endpoint answers with "true" or "false"; any other body, including
                 // null, counts as a failure.
-                if (str == "true" || str == "false") {
+                if (pingResponse == "true" || pingResponse == "false") {
                     Engine.NetworkState = NetworkState.NormalConnection;
                     return;
                 } else {
@@ -38,12 +38,12 @@ namespace BackendLibrary.Backend.TasksFolder
             }
             // The public test page tells "our server is down" apart from "no internet" and captive
             // portals.
-            var s = PingAppleCheckConnectionPage();
-            LpLogger.LOG_W("Smart-Ping: apple response: '" + s + "'");
-            if (s != null) {
+            var appleResponse = PingAppleCheckConnectionPage();
+            LpLogger.LOG_W("Smart-Ping: apple response: '" + appleResponse + "'");
+            if (appleResponse != null) {
                 // Internet works but our server does not: the state is set to normal and the task
                 // still fails, so callers see the service as unavailable.
-                if (s.ToLowerInvariant ().Contains ("<body>success</body>")) {
+                if (appleResponse.ToLowerInvariant ().Contains ("<body>success</body>")) {
                     Engine.NetworkState = NetworkState.NormalConnection;
                     throw new LpServiceUnavaliableException ("Our server (" + LpBackend.Instance.ServerUrl + ") doesn't ping, but Apple pings");
                 }

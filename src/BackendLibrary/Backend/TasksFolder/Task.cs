@@ -40,7 +40,7 @@ namespace BackendLibrary.Backend.TasksFolder
             long start = LpDateTime.DateTimeTotalMillis(LpDateTime.Now);
             try
             {
-                if (LogTask(this))
+                if (ShouldLogTask(this))
                 {
                     LpLogger.TaskWasStarted(_taskName, start);
                 }
@@ -48,7 +48,7 @@ namespace BackendLibrary.Backend.TasksFolder
                 ExecuteTask();
 
                 long end = LpDateTime.DateTimeTotalMillis(LpDateTime.Now);
-                if (LogTask(this))
+                if (ShouldLogTask(this))
                 {
                     LpLogger.TaskWasCompleted(_taskName, end, end - start);
                 }
@@ -220,7 +220,7 @@ namespace BackendLibrary.Backend.TasksFolder
         /// Returns false for frequent background tasks so they are not logged as started or
         /// completed.
         /// </summary>
-        private static bool LogTask(Task task)
+        private static bool ShouldLogTask(Task task)
         {
             return !(task is UpdatePreviewImageTask
                      || task is SendLogsTask

@@ -139,10 +139,10 @@ namespace Frontend.Activities.Billing {
             public override void OnClick(View v) {
                 switch (v.Id) {
                     case Resource.Id.PayButton:
-                        var tag = Convert.ToInt32(v.GetTag(Resource.String.Tag).ToString());
+                        var bankCardId = Convert.ToInt32(v.GetTag(Resource.String.Tag).ToString());
                         // The lookup yields null if the card has since been removed from
                         // BankCards, which leaves Pay with nothing to act on.
-                        _paymentActivity.SelectedCard = Engine.Instance.PaymentProcessingModel.BankCards.Where(bankCard => bankCard.BankCardId == tag).FirstOrDefault();
+                        _paymentActivity.SelectedCard = Engine.Instance.PaymentProcessingModel.BankCards.Where(bankCard => bankCard.BankCardId == bankCardId).FirstOrDefault();
                         break;
                     case Resource.Id.NewCardAddTextView:
                         break;

@@ -210,9 +210,9 @@ namespace Frontend.Activities.Delivery
                 var viewContainer = viewHolder.FindViewById<Android.Views.View>(Resource.Id.square_card_container);
                 // On this screen simple cards are categories, and their id is what the click
                 // handler passes on.
-                var menuCard = element as MenuCategory;
-                PopulateCardContent(viewHolder, menuCard, SectionRowWidth, CardImageHeight);
-                viewContainer.SetTag(Resource.Id.key_card_key, menuCard.Id);
+                var menuCategory = element as MenuCategory;
+                PopulateCardContent(viewHolder, menuCategory, SectionRowWidth, CardImageHeight);
+                viewContainer.SetTag(Resource.Id.key_card_key, menuCategory.Id);
                 viewContainer.SetOnClickListener(this);
             }
 

@@ -52,10 +52,10 @@ namespace Frontend.Activities.ExternalRegistration
             eula.SetLinkTextColor(Resources.GetColor(Resource.Color.white));
             eula.MovementMethod = LinkMovementMethod.Instance;
 
-            var elt = FindViewById<Android.Views.ViewGroup>(Resource.Id.external_registration_entry_checkbox_container);
+            var checkboxContainer = FindViewById<Android.Views.ViewGroup>(Resource.Id.external_registration_entry_checkbox_container);
             // The consent checkbox row is hidden when its text is empty or whitespace; the click
             // handler still reads the hidden checkbox's state.
-            elt.Visibility = string.IsNullOrWhiteSpace(settings.CheckboxText) ? Android.Views.ViewStates.Gone : Android.Views.ViewStates.Visible;
+            checkboxContainer.Visibility = string.IsNullOrWhiteSpace(settings.CheckboxText) ? Android.Views.ViewStates.Gone : Android.Views.ViewStates.Visible;
 
             NavigationButtons = FindViewById<NavigationButtonsView>(Resource.Id.navigation_buttons_panel);
             NavigationButtons.InfoButtonContainer.Visibility = Android.Views.ViewStates.Visible;

@@ -29,57 +29,57 @@ namespace BackendLibrary.Backend.Network.Responses
 
             Header = xElementResult.GetCData( "header");
             PaymentButtonName = xElementResult.GetCData("payment-button-name");
-            IEnumerable<XElement> xElementsCtegories = xElementResult .GetElementsList( "categories", "category");
-            foreach (XElement xElementsCtegory in xElementsCtegories)
+            IEnumerable<XElement> xElementsCategories = xElementResult .GetElementsList( "categories", "category");
+            foreach (XElement xElementCategory in xElementsCategories)
             {
                 try
                 {
                     // A missing id or priority attribute throws and skips only this category.
-                    int id = Convert.ToInt32(xElementsCtegory.Attribute("id").Value);
-                    int priority = Convert.ToInt32(xElementsCtegory.Attribute("priority").Value);
-                    string name = xElementsCtegory.GetCData("name");
+                    int id = Convert.ToInt32(xElementCategory.Attribute("id").Value);
+                    int priority = Convert.ToInt32(xElementCategory.Attribute("priority").Value);
+                    string name = xElementCategory.GetCData("name");
                     BillCategories.Add(new BillCategory(id, priority, name));
                 }
                 catch (Exception e)
                 {
-                    LogFolder.LpLogger.LOG_W("Cannot parce bill category: " + xElementsCtegory.Attribute("id")?.Value, e);
+                    LogFolder.LpLogger.LOG_W("Cannot parce bill category: " + xElementCategory.Attribute("id")?.Value, e);
                 }
             }
             IEnumerable<XElement> xElementsBills = xElementResult.GetElementsList("bills", "bill");
-            foreach (XElement xElementsBill in xElementsBills)
+            foreach (XElement xElementBill in xElementsBills)
             {
                 try
                 {
                     // The bill id is its position in the bills list, so ids follow document order:
                     // the third bill gets 2. This re-enumerates the list for every bill.
-                    int id = xElementsBills.ToList().IndexOf(xElementsBill);
-                    int billCategoryId = Convert.ToInt32(xElementsBill.Attribute("category-id").Value);
-                    int priority = Convert.ToInt32(xElementsBill.Attribute("priority").Value);
-                    var xElementBillNumber = xElementsBill.GetAttributeValueTag("bill-number");
-                    var xElementBillNumberName = xElementsBill.GetCData("bill-number");
-                    string name = xElementsBill.GetCData("name").Trim();
+                    int id = xElementsBills.ToList().IndexOf(xElementBill);
+                    int billCategoryId = Convert.ToInt32(xElementBill.Attribute("category-id").Value);
+                    int priority = Convert.ToInt32(xElementBill.Attribute("priority").Value);
+                    var billNumber = xElementBill.GetAttributeValueTag("bill-number");
+                    var billNumberName = xElementBill.GetCData("bill-number");
+                    string name = xElementBill.GetCData("name").Trim();
 
-                    Bill bill = new Bill(id, xElementBillNumber, xElementBillNumberName, name, billCategoryId, priority);
-                    bill.BalancePreviousPeriodText = xElementsBill.GetCData("balance-previous-period");
+                    Bill bill = new Bill(id, billNumber, billNumberName, name, billCategoryId, priority);
+                    bill.BalancePreviousPeriodText = xElementBill.GetCData("balance-previous-period");
                     // en-US culture makes "." the decimal separator whatever the device locale, so
                     // "12.50" parses as 12.5.
-                    bill.BalancePreviousPeriodValue = Convert.ToDouble(xElementsBill.GetAttributeValueTag("balance-previous-period"), new CultureInfo("en-US"));
-                    bill.BalanceCurrentPeriodText = xElementsBill.GetCData("balance-current-period");
-                    bill.BalanceCurrentPeriodValue = Convert.ToDouble(xElementsBill.GetAttributeValueTag("balance-current-period"), new CultureInfo("en-US"));
+                    bill.BalancePreviousPeriodValue = Convert.ToDouble(xElementBill.GetAttributeValueTag("balance-previous-period"), new CultureInfo("en-US"));
+                    bill.BalanceCurrentPeriodText = xElementBill.GetCData("balance-current-period");
+                    bill.BalanceCurrentPeriodValue = Convert.ToDouble(xElementBill.GetAttributeValueTag("balance-current-period"), new CultureInfo("en-US"));
                     // A missing total element throws a null reference and drops this bill.
-                    bill.TotalVisiblePrice = xElementsBill.Element("total").GetAttributeValue("visible-price");
-                    bill.TotalPaymentPrice = Convert.ToDouble(xElementsBill.Element("total").GetAttributeValue("payment-price"), new CultureInfo("en-US"));
-                    bill.Editable = Convert.ToBoolean(xElementsBill.Element("total").GetAttributeValue("editable"));
-                    bill.CurrentBillValue = Convert.ToDouble(xElementsBill.GetAttributeValueTag("current-bill"), new CultureInfo("en-US"));
-                    bill.CurrentBillText = xElementsBill.GetCData("current-bill");
+                    bill.TotalVisiblePrice = xElementBill.Element("total").GetAttributeValue("visible-price");
+                    bill.TotalPaymentPrice = Convert.ToDouble(xElementBill.Element("total").GetAttributeValue("payment-price"), new CultureInfo("en-US"));
+                    bill.Editable = Convert.ToBoolean(xElementBill.Element("total").GetAttributeValue("editable"));
+                    bill.CurrentBillValue = Convert.ToDouble(xElementBill.GetAttributeValueTag("current-bill"), new CultureInfo("en-US"));
+                    bill.CurrentBillText = xElementBill.GetCData("current-bill");
                     bill.Detalization = new List<BillPart>();
 
-                    IEnumerable<XElement> xElementsDetalization = xElementsBill.GetElementsList("detalization", "bill-part");
-                    foreach (XElement xElementsDetal in xElementsDetalization)
+                    IEnumerable<XElement> xElementsDetalization = xElementBill.GetElementsList("detalization", "bill-part");
+                    foreach (XElement xElementDetalizationPart in xElementsDetalization)
                     {
-                        string detalizationPartName = xElementsDetal.Value;
-                        int detalizationPartPriority = Convert.ToInt32(xElementsDetal.Attribute("priority").Value);
-                        double detalizationPartValue = Convert.ToDouble(xElementsDetal.GetAttributeValue("value"), new CultureInfo("en-US"));
+                        string detalizationPartName = xElementDetalizationPart.Value;
+                        int detalizationPartPriority = Convert.ToInt32(xElementDetalizationPart.Attribute("priority").Value);
+                        double detalizationPartValue = Convert.ToDouble(xElementDetalizationPart.GetAttributeValue("value"), new CultureInfo("en-US"));
                         bill.Detalization.Add(new BillPart(detalizationPartName, detalizationPartPriority, detalizationPartValue));
                     }
                     // Parts are ordered by priority after all of them are read.
@@ -90,7 +90,7 @@ namespace BackendLibrary.Backend.Network.Responses
                 catch (Exception e)
                 {
                     // Logs the bill's position, which matches the id it would have had.
-                    LogFolder.LpLogger.LOG_W("Cannot parce bill: " + xElementsBills.ToList().IndexOf(xElementsBill), e);
+                    LogFolder.LpLogger.LOG_W("Cannot parce bill: " + xElementsBills.ToList().IndexOf(xElementBill), e);
                 }
             }
         }
