@@ -235,9 +235,7 @@ namespace BackendLibrary
 
             // The en-US culture pins '.' as the decimal separator, so parsing does not depend on
             // the device locale.
-            var sum = Convert.ToDouble(digits, new System.Globalization.CultureInfo("en-US"));
-
-            return sum;
+            return Convert.ToDouble(digits, new System.Globalization.CultureInfo("en-US"));
         }
 
         public void OnClickedNextButtonOnExternalRegistrationStartScreen(string phone, bool checkboxValue = true)

@@ -85,8 +85,7 @@ namespace Frontend.Activities
                     r.Bottom += 8;
                     r.Left -= 8;
                     r.Right += 8;
-                    TouchDelegate touchDelegate = new TouchDelegate(r, aboutCvvText);
-                    cvvParent.TouchDelegate = touchDelegate;
+                    cvvParent.TouchDelegate = new TouchDelegate(r, aboutCvvText);
                 });
         }
 
@@ -171,8 +170,7 @@ namespace Frontend.Activities
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            int wandhItemItemId = item.ItemId;
-            if (wandhItemItemId == Android.Resource.Id.Home)
+            if (item.ItemId == Android.Resource.Id.Home)
             {
                 Finish();
                 return true;

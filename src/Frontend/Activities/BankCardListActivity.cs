@@ -65,8 +65,7 @@ namespace Frontend.Activities
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            int itemItemId = item.ItemId;
-            if (itemItemId == Android.Resource.Id.Home)
+            if (item.ItemId == Android.Resource.Id.Home)
             {
                 Finish();
                 return true;

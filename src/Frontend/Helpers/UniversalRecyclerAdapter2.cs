@@ -130,8 +130,7 @@ namespace Frontend.Helpers
         {
             Android.Util.Log.Debug("[SZ]", "OnCreateViewHolder " + viewType);
             View itemRootView = LayoutInflater.From(parent.Context).Inflate(ItemViewTypes[viewType], parent, false);
-            AdapterViewHolder viewHolder = new AdapterViewHolder(itemRootView);
-            return viewHolder;
+            return new AdapterViewHolder(itemRootView);
         }
 
         public virtual void OnClick(View v)

@@ -328,10 +328,9 @@ namespace BackendLibrary.Backend.Blackbox
 		/// </summary>
 		public GoogleAnalyticas()
 		{
-			var partnersWithAnalytics = new Dictionary<int,string> ();
-			partnersWithAnalytics.Add (1632, "UA-XXXXXXXX-1");
-			partnersWithAnalytics.Add (1658, "UA-XXXXXXXX-2");
-			_partnersWithAnalytics = partnersWithAnalytics;
+			_partnersWithAnalytics = new Dictionary<int,string> ();
+			_partnersWithAnalytics.Add (1632, "UA-XXXXXXXX-1");
+			_partnersWithAnalytics.Add (1658, "UA-XXXXXXXX-2");
 		}
 	}
 }

@@ -80,8 +80,7 @@ namespace BackendLibrary.Backend.EngineFolder
 
 					if( httpMethod == Method.POST && needToEncryptRequest )
 					{
-						var result = Crypto.Decrypt(rawResponse);
-						return result;
+						return Crypto.Decrypt(rawResponse);
 					}
 					
 					if( httpMethod == Method.POST ) {

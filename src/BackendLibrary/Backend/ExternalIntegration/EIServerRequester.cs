@@ -22,7 +22,6 @@ namespace BackendLibrary.Backend.ExternalIntegration
         public static async Task<string> SendPostRequest(string request, string type)
         {
             string result;
-            string responseString;
             string serverUrl = Engine.Instance.Model.PartnerInfo.ExternalIntegration.ServerUrl + "/1.0";
 
             if (LpBackend.Instance.IsBlackBerry())
@@ -35,9 +34,8 @@ namespace BackendLibrary.Backend.ExternalIntegration
             {
                 // Uses a timeout value of 50000 and a tag of "EIS", and a non-string result
                 // becomes null through the as cast.
-                responseString = (await DoRequestAndGetResponce(serverUrl + "/" + type, Method.POST, request,
+                result = (await DoRequestAndGetResponce(serverUrl + "/" + type, Method.POST, request,
                     50000, "EIS")) as string;
-                result = responseString;
             }
 
             if (string.IsNullOrEmpty(result))

@@ -87,7 +87,7 @@ namespace Frontend.Activities.Delivery
                 var viewId = _adapter.GetViewIdByMainScreenElementType(card.GetScreenCardType(ApplicationScreenType.DeliveryCategoryScreen));
                 if (viewId != -1)
                 {
-                    holder = (RecyclerView.ViewHolder)_adapter.CreateViewHolder(recyclerView, viewId);
+                    holder = _adapter.CreateViewHolder(recyclerView, viewId);
                     recyclerView.GetRecycledViewPool().PutRecycledView(holder);
                 }
             }
