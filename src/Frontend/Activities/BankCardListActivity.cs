@@ -148,8 +148,8 @@ namespace Frontend.Activities
                     TextView deleteButton = viewHolder.FindViewById<TextView>(Resource.Id.deleteIcon);
                     ImageView logo = viewHolder.FindViewById<ImageView>(Resource.Id.logo);
                     number.Text = dataItem.CardMask;
-                    deleteButton.SetTypeface(FontsLoader.LoadTypeface(deleteButton.Context, "icon_fonts.ttf"), TypefaceStyle.Normal);
-                    deleteButton.Text = "l";
+                    deleteButton.SetTypeface(FontsLoader.LoadTypeface(deleteButton.Context, FontsLoader.IconFontFilename), TypefaceStyle.Normal);
+                    deleteButton.Text = FontsLoader.IconFontSymbols.Cross;
                     switch (BackendLibrary.LpBackendUtils.GetCardType(dataItem.CardMask))
                     {
                         case BackendLibrary.LpBackendUtils.CardType.Visa:

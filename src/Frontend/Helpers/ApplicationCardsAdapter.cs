@@ -351,7 +351,7 @@ namespace Frontend.Helpers {
                 }
                 offerDateFromLabel.Text = dateFrom.ToUpper ();
                 offerDateToLabel.Text = dateTo;
-                var typeface = FontsLoader.LoadTypeface(offerDateToDateIcon.Context, "icon_fonts.ttf");
+                var typeface = FontsLoader.LoadTypeface(offerDateToDateIcon.Context, FontsLoader.IconFontFilename);
                 offerDateToDateIcon.SetTypeface(typeface, TypefaceStyle.Normal);
                 // "I" and "O" are glyphs from icon_fonts.ttf, not plain letters.
                 offerDateToDateIcon.Text = "I";

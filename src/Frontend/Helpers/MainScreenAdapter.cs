@@ -98,7 +98,7 @@ namespace Frontend.Helpers {
 			if (cardImage != null) {
 				// Cache key e.g. card 12, version 3 gives "12 3 1". The suffix 1 keeps it apart
 				// from child-section keys ending in 2. With a width of 900 the target is 450x300.
-				LoadImageAsynchronously(cardImage, abstractCard.Id, viewHolder, abstractCard.PreviewImage.Image, abstractCard.Id + " " + abstractCard.Version + " " + 1, SectionWideRowWidth/2, SectionWideRowWidth/3);
+				LoadImageAsynchronously(cardImage, abstractCard.Id, viewHolder, abstractCard.PreviewImage.Image, abstractCard.Id + " " + abstractCard.Version + " " + (int) ImageType.Preview, SectionWideRowWidth/2, SectionWideRowWidth/3);
 			}
 		}
 

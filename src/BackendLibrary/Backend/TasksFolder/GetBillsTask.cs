@@ -36,7 +36,7 @@ namespace BackendLibrary.Backend.TasksFolder
                     I18N.SORRY_FUNCTION_UNVAILABLE);
                 return;
             }
-            if (responseString == "ERROR")
+            if (responseString == EIServerRequester.ERROR)
             {
                 LpBackend.Instance.Frontend.HideLoadingIndicator();
                 ApplicationMessage.CreateOkMessage(MessageLogicType.SorryFunctionUnvailable,

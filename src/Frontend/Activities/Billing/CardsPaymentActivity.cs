@@ -106,7 +106,7 @@ namespace Frontend.Activities.Billing {
                     viewHolder.FindViewById<TextView>(Resource.Id.CardMaskTextView).Text = dataItem.CardMask;
 
                     var paymentSystemLogoView = viewHolder.FindViewById<TextView>(Resource.Id.PaymentSystemLogoView);
-                    paymentSystemLogoView.SetTypeface(FontsLoader.LoadTypeface(paymentSystemLogoView.Context, "icon_fonts.ttf"), TypefaceStyle.Normal);
+                    paymentSystemLogoView.SetTypeface(FontsLoader.LoadTypeface(paymentSystemLogoView.Context, FontsLoader.IconFontFilename), TypefaceStyle.Normal);
                     paymentSystemLogoView.Text = "l";
 
                     var logoImageId = -1;

@@ -132,7 +132,7 @@ namespace Frontend.Activities.Delivery
             // does nothing beyond the rebind above.
             switch (updateType)
             {
-                case 102:
+                case LpBackend.UpdateTypeCart:
                 case 108:
                     // Если корзина параллельно обновилась - обновляем также и надпись в корзине на навигационной панели
                     UpdateCartBar();

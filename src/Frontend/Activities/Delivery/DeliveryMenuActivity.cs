@@ -114,7 +114,7 @@ namespace Frontend.Activities.Delivery
             // Updates without a bundle or UPDATE_TYPE key get -1 and leave the screen as it is.
             switch (updateType)
             {
-                case 102:
+                case LpBackend.UpdateTypeCart:
                 case 107:
                     // Если корзина параллельно обновилась - обновляем также и надпись в корзине на навигационной панели
                     UpdateCartBar();

@@ -52,7 +52,7 @@ namespace BackendLibrary.Backend.ExternalIntegration.CheckClientExistence
             }
             // Matches the ERROR sentinel the requester returns when the response does not echo the
             // request type.
-            if (responseString == "ERROR")
+            if (responseString == EIServerRequester.ERROR)
             {
                 LpBackend.Instance.Frontend.HideLoadingIndicator();
                 ApplicationMessage.CreateFirstLaunchFailedUpMessage();

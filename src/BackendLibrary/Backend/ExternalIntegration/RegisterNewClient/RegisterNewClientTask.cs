@@ -37,7 +37,7 @@ namespace BackendLibrary.Backend.ExternalIntegration.RegisterNewClient
                 ApplicationMessage.CreateOkMessage(MessageLogicType.InternetRequiredToContinue, I18N.INET_REQUIRED_TO_CONTINUE);
                 return;
             }
-            if (responseString == "ERROR")
+            if (responseString == EIServerRequester.ERROR)
             {
                 LpBackend.Instance.Frontend.HideLoadingIndicator();
                 // ERROR, meaning the type was not echoed, shows the first-launch failure message.

@@ -58,7 +58,7 @@ namespace BackendLibrary.Backend.ExternalIntegration.SmsCodeRequest
             }
             // If the answer was received sent the miracle -> the service is not available - notify the user and 
             // restart the first launch
-            if (responseString == "ERROR")
+            if (responseString == EIServerRequester.ERROR)
             {
                 LpBackend.Instance.Frontend.HideLoadingIndicator();
                 // The literal "ERROR" must be checked before parsing, because it is not XML and

@@ -61,7 +61,7 @@ namespace BackendLibrary.Backend.ExternalIntegration.SmsVerification
             }
             // If the answer was received sent the miracle -> the service is not available - notify the user and 
             // restart the first launch
-            if (responseString == "ERROR")
+            if (responseString == EIServerRequester.ERROR)
             {
                 // "ERROR" is a plain-text reply and must be caught before SmsVerificationResponse
                 // tries to parse it as XML.
