@@ -20,15 +20,6 @@ namespace Frontend.Tests
             return screen.Contains(text) ? screen : phone.WaitFor(text);
         }
 
-        /// <summary>
-        /// A first launch to the main screen; the welcome points message is closed.
-        /// </summary>
-        private static string Open(Phone phone)
-        {
-            Shown(phone, phone.ToMainScreen(), "tvDialogPoints");
-            return phone.Do("tap llDialogParent");
-        }
-
         [Fact]
         public void ServerMessageWithPointsShowsOnceInThePointsDialog()
         {
@@ -50,7 +41,7 @@ namespace Frontend.Tests
         {
             using (var phone = new Phone(_server.Url))
             {
-                var screen = Open(phone);
+                var screen = phone.ToMainScreenWithWelcomeClosed();
                 Assert.Contains("MainScreenSectionHeaderTextView TextView \"Loyalty\"", screen);
                 Assert.Contains("FeedbackCardText TextView \"Rate us\"", screen);
                 Assert.Contains("SpecialCardImageView ImageView image\n      SectionHeaderOverlayView FrameLayout\n        SpecialCardTextView TextView \"Bonus card\"", screen);
@@ -71,7 +62,7 @@ namespace Frontend.Tests
         {
             using (var phone = new Phone(_server.Url))
             {
-                Open(phone);
+                phone.ToMainScreenWithWelcomeClosed();
                 Assert.Contains("\"Split the bill\"", phone.Do("tap MainScreenSectionHeaderMoreButton"));
                 Assert.Contains("\"Moscow news\"", phone.Do("tap MainScreenRowChildSection"));
                 var screen = Shown(phone, phone.Do("tap rating_star 3"), "== dialog");
@@ -82,7 +73,7 @@ namespace Frontend.Tests
             }
             using (var phone = new Phone(_server.Url))
             {
-                Open(phone);
+                phone.ToMainScreenWithWelcomeClosed();
                 phone.Do("tap FeedbackCardDismissButton");
                 Assert.DoesNotContain("Rate us", phone.Do("wait"));
             }
@@ -93,7 +84,7 @@ namespace Frontend.Tests
         {
             using (var phone = new Phone(_server.Url))
             {
-                Open(phone);
+                phone.ToMainScreenWithWelcomeClosed();
                 var screen = phone.Do("tap SpecialCardView");
                 Assert.Contains("category=BONUS_CARD action=OPENED", screen);
                 screen = Shown(phone, screen, "== dialog");
@@ -128,7 +119,7 @@ namespace Frontend.Tests
         {
             using (var phone = new Phone(_server.Url))
             {
-                Open(phone);
+                phone.ToMainScreenWithWelcomeClosed();
                 var screen = phone.Do("up");
                 foreach (var row in new[] { "D\"\n      name TextView \"Main", "s\"\n      name TextView \"Delivery",
                     "q\"\n      name TextView \"Split the bill", "G\"\n      name TextView \"Invite a friend", "E\"\n      name TextView \"Support" })

@@ -42,9 +42,7 @@ namespace Frontend.Tests
         private Phone NewCard()
         {
             var phone = new Phone(_server.Url);
-            phone.ToMainScreen();
-            phone.WaitFor("tvDialogPoints");
-            phone.Do("tap llDialogParent");
+            phone.ToMainScreenWithWelcomeClosed();
             Assert.Contains("title \"Gift certificates\"", phone.Do("tap CardTextView 5"));
             Assert.Contains("#0 - TextView \"Certificate 1000 1 000.00 руб.\"", phone.WaitFor("Certificate 1000"));
             // The item rows have no id: the first row is the third view without one.

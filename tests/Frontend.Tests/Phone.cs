@@ -97,6 +97,16 @@ namespace Frontend.Tests
             return WaitFor("== screen MainScreenActivity");
         }
 
+        /// <summary>
+        /// A first launch to the main screen; the welcome points message is closed.
+        /// </summary>
+        public string ToMainScreenWithWelcomeClosed()
+        {
+            if (!ToMainScreen().Contains("tvDialogPoints"))
+                WaitFor("tvDialogPoints");
+            return Do("tap llDialogParent");
+        }
+
         public void Dispose()
         {
             if (!_device.HasExited)

@@ -21,9 +21,7 @@ namespace Frontend.Tests
         private Phone Open()
         {
             var phone = new Phone(_server.Url);
-            if (!phone.ToMainScreen().Contains("tvDialogPoints"))
-                phone.WaitFor("tvDialogPoints");
-            phone.Do("tap llDialogParent");
+            phone.ToMainScreenWithWelcomeClosed();
             return phone;
         }
 
