@@ -55,7 +55,9 @@ namespace Frontend.Tests
             }
             using (var phone = new Phone(_server.Url, data))
             {
-                Assert.Contains("slideshow LinearLayout gone", phone.Do("wait 1"));
+                // The loading screen may have given way to the main screen before the command is read.
+                var loading = phone.Do("wait 1");
+                Assert.Contains("slideshow LinearLayout gone", phone.Before + loading);
                 var screen = phone.WaitFor("== screen MainScreenActivity");
                 Assert.Contains("\"Bonus card\"", screen);
                 Assert.Contains("\"NOT THIS TIME\"", screen);

@@ -32,6 +32,10 @@ namespace Frontend.Tests
 
         public string Data { get; }
         public string Screen { get; private set; }
+        /// <summary>
+        /// What the device printed on its own before the last command was echoed (screens that changed meanwhile).
+        /// </summary>
+        public string Before { get; private set; }
 
         /// <summary>
         /// Each setting is name=value (a string setting of the app) or a device option such as "--start boot".
@@ -54,9 +58,10 @@ namespace Frontend.Tests
         {
             _device.StandardInput.WriteLine(command);
             string line;
+            var before = new StringBuilder();
             while ((line = Next()) != "> " + command)
-            {
-            }
+                before.AppendLine(line);
+            Before = before.ToString();
             var block = new StringBuilder();
             while ((line = Next()) != "== end")
                 block.AppendLine(line);
